@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MoveRepeat : MonoBehaviour
+{
+
+    private int v2Index;
+
+    /// <summary>
+    /// Eight offsets of length 50 in clockwise order from up; diagonals are normalized so every
+    /// direction moves the same distance, e.g. (1,1) becomes about (35.36, 35.36).
+    /// </summary>
+    private Vector3[] v2list = new Vector3[]{
+        Vector3.up * 50f,  new Vector3(1f, 1f, 0).normalized * 50f,
+        Vector3.right * 50f,new Vector3(1f, -1f, 0).normalized * 50f,
+        Vector3.down * 50f, new Vector3(-1f, -1f, 0).normalized * 50f,
+        Vector3.left * 50f, new Vector3(-1f, 1f, 0).normalized * 50f,
+    };
+
+    private TweenPosition tp;
+    public int side = 0;
+
+    void Awake()
+    {
+        tp = GetComponent<TweenPosition>();
+    }
+
+    void OnEnable()
+    {
+        v2Index = UnityEngine.Random.Range(0, v2list.Length);
+        InvokeRepeating("MoveJoy", UnityEngine.Random.Range(0f, 1.2f), UnityEngine.Random.Range(2.5f, 3f));
+    }
+    
+    private void MoveJoy()
+    {
+
+        tp.from = Vector3.zero;
+        tp.to = v2list[v2Index];
+        tp.ResetToBeginning();
+        tp.PlayForward();
+
+        // side steps through the list: 1 clockwise, -1 counter-clockwise, 0 repeats the same
+        // direction.
+        v2Index += side;
+
+        // Wraps only one slot past either end, so side outside -1..1 can index past the array.
+        if(v2Index >= v2list.Length)
+        {
+            v2Index = 0;
+        }else if(v2Index < 0)
+        {
+            v2Index = v2list.Length - 1;
+        }
+
+    }
+
+}
