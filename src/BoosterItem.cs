@@ -1,5 +1,4 @@
 using UnityEngine;
-using Facebook.Unity;
 using System;
 using Firebase;
 using Firebase.Analytics;

@@ -178,7 +178,7 @@ public class Controller : MonoBehaviour {
         }
         float magnitude = 0;
         if (!currentStickmanMovement.stickman.HasWeapon || 
-            (currentStickmanMovement.stickman.HasWeapon && currentStickmanMovement.stickman.Holder.CurrentWeapon.type == WEAPON_TYPE.MEELEE)) {
+            (currentStickmanMovement.stickman.HasWeapon && currentStickmanMovement.stickman.Holder.CurrentWeapon.type == WEAPON_TYPE.MELEE)) {
             magnitude = meeleMagnitude;
         } else {
             magnitude = rangedMagnitude;

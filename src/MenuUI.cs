@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Firebase;
-using Firebase.RemoteConfig;
 
 /// <summary>
 /// Main menu controller: switches between the menu, daily bonus, world/level select and options

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Facebook.Unity;
-using Spine.Unity;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using AIThongMinhVaiCaLoz;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.Impl;
 
 public class VisualMenu : MonoBehaviour
 {
