@@ -21,5 +21,10 @@ public class Bomb : MonoBehaviour
 
     public void Blow()
     {
+        _pos = transform.position;
+        foreach (Collider c in Physics.OverlapSphere(_pos, _blowRadius))
+            if (c.attachedRigidbody != null)
+                c.attachedRigidbody.AddExplosionForce(_blowForce, _pos, _blowRadius);
+        Destroy(gameObject);
     }
 }

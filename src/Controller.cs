@@ -11,6 +11,7 @@ public class Controller : MonoBehaviour {
     public StickmanMovement currentStickmanMovement;
     public CanvasCustomJoyStick movementJoystick;
     public CanvasCustomJoyStick attackJoystick;
+    public Canvas2DirectionJoystick directionJoystick;
     public GameObject touchAttackPad;
     public GameObject buttonGroup;
     public CONTROL_STYLE cStyle;
@@ -96,6 +97,8 @@ public class Controller : MonoBehaviour {
         // takes effect on the next Update. The value 100 is clamped to radius and reads as full
         // deflection.
         Vector2 v = movementJoystick.RawValue;
+        if (cStyle == CONTROL_STYLE.ONE_JOYSTICK && !movementJoystick.gameObject.activeSelf)
+            v.x = directionJoystick.Value * movementJoystick.radius;
         if (Input.GetKey (KeyCode.D)) {
             v.x = 100;
 
@@ -152,7 +155,9 @@ public class Controller : MonoBehaviour {
     }
 
     public void CrounchDown () {
-
+        if (currentStickmanMovement == null)
+            return;
+        currentStickmanMovement.Down ();
     }
 
     public void CrounchUp () {

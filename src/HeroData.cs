@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// One hero of the shop; the fighter's health is baseHealth * 10.
+/// </summary>
+public class HeroData
+{
+    public int id;
+    public int coinPrice;
+    public float basePrice;
+    public float realInappPrice;
+    public int videoPrice;
+    public int baseHealth;
+
+    // Videos already watched toward videoPrice, kept between sessions.
+    public int videoWatched
+    {
+        get { return PlayerPrefs.GetInt("HeroVideo" + id, 0); }
+        set { PlayerPrefs.SetInt("HeroVideo" + id, value); }
+    }
+
+    public HeroData(int id, int coinPrice, float basePrice, int videoPrice, int baseHealth)
+    {
+        this.id = id;
+        this.coinPrice = coinPrice;
+        this.basePrice = basePrice;
+        this.realInappPrice = basePrice;
+        this.videoPrice = videoPrice;
+        this.baseHealth = baseHealth;
+    }
+}
