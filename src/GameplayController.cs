@@ -82,6 +82,8 @@ public class GameplayController : MonoBehaviour
 
     public virtual void Start()
     {
+        // No tutorial runs in this scene.
+        GameData.instance.Tutorial = -1;
         GameConfig.instance.SoundMultiplier = 1f;
         GameTimeManager.instance.NormalTime();
         camFollow.allowFollow = true;
@@ -488,6 +490,8 @@ public class GameplayController : MonoBehaviour
     {
         State = GAMEPLAY_STATE.WIN;
         CancelInvoke("CountGameTime");
+        CancelInvoke("CountDown");
+        ingameUI.ShowCount(0);
         float left = (float)player.currentHealth / player.maxHealth;
         stars = left > 0.66f ? 3 : (left > 0.33f ? 2 : 1);
 
@@ -528,6 +532,8 @@ public class GameplayController : MonoBehaviour
 
         State = GAMEPLAY_STATE.LOSE;
         CancelInvoke("CountGameTime");
+        CancelInvoke("CountDown");
+        ingameUI.ShowCount(0);
         CancelInvoke("NextStage");
         Invoke("ShowLose", endDelay);
     }

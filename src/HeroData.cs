@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One hero of the shop; the fighter's health is baseHealth * 10.
 /// </summary>
@@ -12,12 +10,7 @@ public class HeroData
     public int videoPrice;
     public int baseHealth;
 
-    // Videos already watched toward videoPrice, kept between sessions.
-    public int videoWatched
-    {
-        get { return PlayerPrefs.GetInt("HeroVideo" + id, 0); }
-        set { PlayerPrefs.SetInt("HeroVideo" + id, value); }
-    }
+    public int videoWatched;
 
     public HeroData(int id, int coinPrice, float basePrice, int videoPrice, int baseHealth)
     {

@@ -44,6 +44,7 @@ namespace DailyMissionHayVaiLoz {
             DailyMissionItemData data = GameData.instance.GetDailyGoalData (id);
             // The row only refreshes to the next stage when the panel reports a nonzero payout.
             if (coin > 0) {
+                lbCoin.text = "[b]" + coin + "";
                 lbProg.text = "[b][FFFD00FF]" + data.amount + "[-]/" + data.GetCurrentStage ();
                 sprProg.width = (int) (74f * data.amount / data.GetCurrentStage ());
                 lbDesc.text = data.GoalDesc;

@@ -30,14 +30,17 @@ namespace UnityEngine
             }
         }
 
+        // Forces move a free body as one: its mass is the sum of the rigidbodies it carries.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic || Body != this) return;
+            float m = 0;
+            foreach (var r in GetComponentsInChildren<Rigidbody>()) m += r.mass;
             switch (mode)
             {
-                case ForceMode.Force: dv += force / mass * Time.fixedDeltaTime; break;
+                case ForceMode.Force: dv += force / m * Time.fixedDeltaTime; break;
                 case ForceMode.Acceleration: dv += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: dv += force / mass; break;
+                case ForceMode.Impulse: dv += force / m; break;
                 default: dv += force; break;
             }
         }
