@@ -167,10 +167,10 @@ public static class GameplayScenes
         ShopBoosterUI booster = shop.boosterUI = Host.Add<ShopBoosterUI>(shop.gameObject, "ShopBoosterUI");
         booster.shopBooster = Panel(booster.gameObject, "shopBooster", "Boosters");
         booster.shopBooster.AddComponent<UIPanel>();
-        booster.healItem = Row(booster.shopBooster, "heal");
-        booster.shieldItem = Row(booster.shopBooster, "shield");
-        booster.killItem = Row(booster.shopBooster, "kill");
-        booster.weaponItem = Row(booster.shopBooster, "weapon");
+        booster.healItem = Host.BoosterRow(booster.shopBooster, "heal");
+        booster.shieldItem = Host.BoosterRow(booster.shopBooster, "shield");
+        booster.killItem = Host.BoosterRow(booster.shopBooster, "kill");
+        booster.weaponItem = Host.BoosterRow(booster.shopBooster, "weapon");
         booster.lbDesc = Label(booster.shopBooster, "lbDesc");
         booster.lbBack = Label(Button(booster.shopBooster, "btnCloseFreeBoosterPanel", null), "lbBack");
         return ui;
@@ -209,14 +209,6 @@ public static class GameplayScenes
             Label(p, "lbTitle", title);
         p.SetActive(false);
         return p;
-    }
-
-    static BoosterItem Row(GameObject parent, string name)
-    {
-        BoosterItem b = Host.Add<BoosterItem>(parent, name + "Item");
-        b.gameObject.AddComponent<UISprite>();
-        Host.Fill(b).selector.SetActive(false);
-        return b;
     }
 
     // The tutorial prompt's pop-in.

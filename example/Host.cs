@@ -41,6 +41,15 @@ public static class Host
             }
         return c;
     }
+
+    // A booster shop row with its selector hidden.
+    public static BoosterItem BoosterRow(GameObject parent, string name)
+    {
+        BoosterItem b = Add<BoosterItem>(parent, name + "Item");
+        b.gameObject.AddComponent<UISprite>();
+        Fill(b).selector.SetActive(false);
+        return b;
+    }
 }
 
 public static class Scenes

@@ -106,10 +106,10 @@ public static class MenuScene
         ShopBoosterUI booster = shop.boosterUI = Host.Add<ShopBoosterUI>(shop.gameObject, "ShopBoosterUI");
         booster.shopBooster = Panel(booster.gameObject, "shopBooster", "shop");
         booster.shopBooster.AddComponent<UIPanel>();
-        booster.healItem = BoosterRow(booster.shopBooster, "heal");
-        booster.shieldItem = BoosterRow(booster.shopBooster, "shield");
-        booster.killItem = BoosterRow(booster.shopBooster, "kill");
-        booster.weaponItem = BoosterRow(booster.shopBooster, "weapon");
+        booster.healItem = Host.BoosterRow(booster.shopBooster, "heal");
+        booster.shieldItem = Host.BoosterRow(booster.shopBooster, "shield");
+        booster.killItem = Host.BoosterRow(booster.shopBooster, "kill");
+        booster.weaponItem = Host.BoosterRow(booster.shopBooster, "weapon");
         Host.Fill(booster, booster.shopBooster);
 
         SaleOffUI sale = shop.saleOffUI = Host.Add<SaleOffUI>(shop.gameObject, "SaleOffUI");
@@ -272,14 +272,6 @@ public static class MenuScene
         if (title != null)
             Label(p, "lbTitle", title);
         return p;
-    }
-
-    static BoosterItem BoosterRow(GameObject parent, string name)
-    {
-        BoosterItem b = Host.Add<BoosterItem>(parent, name + "Item");
-        b.gameObject.AddComponent<UISprite>();
-        Host.Fill(b).selector.SetActive(false);
-        return b;
     }
 
     // A stopped tween on a new child, played by the code that owns it.
