@@ -216,7 +216,7 @@ namespace UnityEngine
                     if (a.rb == null && b.rb == null || a.body != null && a.body == b.body || ignored.Contains((a.c, b.c))) continue;
                     bool trig = a.c.isTrigger || b.c.isTrigger;
                     if (!trig && !(a.body != null && !a.body.isKinematic || b.body != null && !b.body.isKinematic)) continue;
-                    if (boxes[i].Overlap(boxes[j], trig ? 0 : Skin)) now[(a.c, b.c)] = trig;
+                    if (boxes[i].Overlap(boxes[j], Skin)) now[(a.c, b.c)] = trig;
                 }
             var before = touching;
             touching = now;
