@@ -24,9 +24,9 @@ public class PanelContinueEndless : MonoBehaviour
 
         // Countdown uses scaled Time.time, so it pauses or slows along with timeScale.
         float lastingTime = Time.time - openTime;
-        // Truncation shows 10 at open and reaches 0 after 10 seconds, e.g. 10 - 3.7 = 6.3 shows
-        // 06.
-        int remainTime = (int)(totalTime - lastingTime);
+        // Rounding up shows 10 at open and reaches 0 after 10 seconds, e.g. 10 - 3.7 = 6.3 shows
+        // 07.
+        int remainTime = Mathf.CeilToInt(totalTime - lastingTime);
 
         if(remainTime <= 0)
         {

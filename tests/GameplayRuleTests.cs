@@ -155,8 +155,9 @@ public class GameplayRuleTests
         TestScene.Tap(g.panelContinue, "RespawnWithCoin");
         Assert.Equal(100, GameData.instance.Coin);
         Assert.Equal(0, p.currentHealth);
+        Engine.Run(9.5f);
         Assert.True(g.panelContinue.panel.activeSelf);
-        Engine.Run(10);
+        Engine.Run(0.6f);
         Assert.False(p.isAlive);
         Assert.False(g.panelContinue.panel.activeSelf);
         Assert.Equal(GAMEPLAY_STATE.LOSE, g.State);

@@ -128,7 +128,7 @@ public class GameplayTests
         Assert.True(p.isAlive);
         Assert.True(g.panelContinue.panel.activeSelf);
         Engine.Run(3);
-        Assert.Equal("00:06", g.panelContinue.lbTime.text);
+        Assert.Equal("00:07", g.panelContinue.lbTime.text);
         TestScene.Tap(g.panelContinue, "RespawnWithCoin");
         Assert.Equal(100, GameData.instance.Coin);
         Assert.Equal(p.maxHealth, p.currentHealth);
