@@ -13,15 +13,6 @@ public class AimTarget : MonoBehaviour {
     float restAngle;
 
     void Awake () {
-        if (rigidbody == null){
-            rigidbody = GetComponent<Rigidbody>();
-        }
-        if (startPosition == null){
-            startPosition = transform;
-        }
-        if (endPosition == null){
-            endPosition = transform;
-        }
         restLocalPosition = transform.localPosition;
         restLocalRotation = transform.localRotation;
         var limb = endPosition.position - startPosition.position;

@@ -35,11 +35,6 @@ public class GameData : MonoBehaviour
 
     void Awake()
     {
-        if (instance != null && instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
         instance = this;
         DontDestroyOnLoad(gameObject);
 
@@ -49,7 +44,6 @@ public class GameData : MonoBehaviour
         shopHeroData = shop["heroes"];
         worldData = Load("worlds");
 
-        dailymissions.Clear();
         JSONNode missions = Load("dailymissions");
         for (int i = 0; i < missions.Count; i++)
         {
@@ -156,7 +150,7 @@ public class GameData : MonoBehaviour
 
     public bool HasHero(int id)
     {
-        return id == -1 || unlockAll || PlayerPrefs.GetInt("Hero" + id, 0) == 1;
+        return id == -1 || PlayerPrefs.GetInt("Hero" + id, 0) == 1;
     }
 
     public void UnlockHero(int id)
@@ -213,12 +207,12 @@ public class GameData : MonoBehaviour
 
     public bool CheckHasWorld(int world)
     {
-        return unlockAll || OpenLevel(world) >= 0;
+        return OpenLevel(world) >= 0;
     }
 
     public bool CheckHasLevel(int world, int level)
     {
-        return unlockAll || level <= OpenLevel(world);
+        return level <= OpenLevel(world);
     }
 
     public void SaveNewWorldUnlock(int world, int level)
@@ -257,7 +251,8 @@ public class GameData : MonoBehaviour
         foreach (JSONNode p in lv["prefabs"])
             prefabs.Add(p.AsInt);
         MapPlayer player = new MapPlayer { position = lv["player"]["position"].AsInt };
-        return new MapData(world, level, lv["mapTime"].AsInt, missions, bots, weapons, prefabs, player);
+        // Nothing reads mapTime: a time limit is mission 4.
+        return new MapData(world, level, 0, missions, bots, weapons, prefabs, player);
     }
 
     public DateTime DailyMissionDay

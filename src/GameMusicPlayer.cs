@@ -21,11 +21,6 @@ public class GameMusicPlayer : MonoBehaviour
 
     void Awake()
     {
-        if (instance != null && instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
         instance = this;
         DontDestroyOnLoad(gameObject);
     }
@@ -43,18 +38,13 @@ public class GameMusicPlayer : MonoBehaviour
 
     public void NextClip()
     {
-        if (musicClips.Length == 0)
-            return;
         clipIndex = (clipIndex + 1) % musicClips.Length;
         musicSource.clip = musicClips[clipIndex];
-        musicSource.volume = GameConfig.instance.Music;
         musicSource.Play();
     }
 
     void PlaySound(AudioClip clip)
     {
-        if (clip == null)
-            return;
         soundSource.volume = GameConfig.instance.Sound;
         soundSource.PlayOneShot(clip);
     }

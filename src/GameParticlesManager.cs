@@ -19,7 +19,7 @@ public class GameParticlesManager : MonoBehaviour
 
     GameObject Show(GameObject prefab, Vector3 position, float angle)
     {
-        if (!GameConfig.instance.Particles || prefab == null)
+        if (!GameConfig.instance.Particles)
             return null;
         GameObject obj = Instantiate(prefab, position, Quaternion.Euler(0, 0, angle));
         Destroy(obj, lifeTime);

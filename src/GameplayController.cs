@@ -47,7 +47,7 @@ public class GameplayController : MonoBehaviour
     public MapPrefab usingMap;
     public int kills;
     public int gameTime;
-    public int endlessStage;
+    int endlessStage;
 
     public float endDelay = 1.5f;
 
@@ -116,14 +116,14 @@ public class GameplayController : MonoBehaviour
             }
             SpawnWave();
         }
-        ingameUI.ShowTime(map != null && map.timerLevel > 0 ? map.timerLevel : 0);
+        ingameUI.ShowTime(map != null ? map.timerLevel : 0);
         StartCount();
         StartGameTime();
     }
 
     Vector3 SpawnPoint(Transform[] points, int index)
     {
-        return points[Mathf.Abs(index) % points.Length].position;
+        return points[index % points.Length].position;
     }
 
     void LoadMapPrefab(int prefabID)
@@ -140,14 +140,7 @@ public class GameplayController : MonoBehaviour
         }
         spawnedWeapons = kept;
 
-        MapPrefab prefab = mapPoolPrefab[0];
-        foreach (MapPrefab mp in mapPoolPrefab)
-        {
-            if (mp.prefabID == prefabID) prefab = mp;
-        }
-        usingMap = Instantiate(prefab);
-        if (map != null) map.usingPrefab = usingMap;
-        if (endless != null) endless.usingPrefab = usingMap;
+        usingMap = Instantiate(System.Array.Find(mapPoolPrefab, mp => mp.prefabID == prefabID));
     }
 
     /// <summary>
@@ -158,8 +151,7 @@ public class GameplayController : MonoBehaviour
         int hero = GameData.instance.CurrentHero;
         if (mode == GAME_MODE.TRYFREE && GameConfig.instance.TryFreeHero != -1)
             hero = GameConfig.instance.TryFreeHero;
-        HeroData hd = GameData.instance.GetHeroData(hero);
-        int health = hd != null ? hd.baseHealth * 10 : 100;
+        int health = GameData.instance.GetHeroData(hero).baseHealth * 10;
         spawnStickman(SpawnPoint(usingMap.playerSpawnPosition, position), Color.white, false, 0, -1, 0, true, hero, false, health, -1, 1f);
     }
 
@@ -306,16 +298,8 @@ public class GameplayController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Pauses while playing; a second call resumes.
-    /// </summary>
     public void PauseGame()
     {
-        if (State == GAMEPLAY_STATE.PAUSE)
-        {
-            ResumeGame();
-            return;
-        }
         if (State != GAMEPLAY_STATE.PLAYING) return;
 
         State = GAMEPLAY_STATE.PAUSE;
@@ -325,8 +309,6 @@ public class GameplayController : MonoBehaviour
 
     public void ResumeGame()
     {
-        if (State != GAMEPLAY_STATE.PAUSE) return;
-
         State = GAMEPLAY_STATE.PLAYING;
         GameTimeManager.instance.NormalTime();
         ingameUI.ShowPause(false);
@@ -388,7 +370,7 @@ public class GameplayController : MonoBehaviour
         }
     }
 
-    public void OnStickmanHit(Stickman victim, Stickman attacker)
+    public void OnStickmanHit(Stickman victim)
     {
         TutorialController tut = this as TutorialController;
         if (tut == null) return;
@@ -412,6 +394,7 @@ public class GameplayController : MonoBehaviour
     public void OnStickmanDie(Stickman s)
     {
         players.Remove(s);
+        // Bodies are cleared so that they do not pile up over the waves.
         if (s.isBot) Destroy(s.gameObject, 3f);
 
         TutorialController tut = this as TutorialController;
@@ -447,8 +430,6 @@ public class GameplayController : MonoBehaviour
     void PayKill(Stickman s)
     {
         StickmanAI ai = s.GetComponent<StickmanAI>();
-        if (ai == null || ai.moneyKill <= 0) return;
-
         GameData.instance.Coin += ai.moneyKill;
         NGUIFlyingText ft = Instantiate(flyingTextPrefab, s.torso.position, Quaternion.identity);
         ft.SetItem(ai.moneyKill);

@@ -17,7 +17,6 @@ public class HeroData
         this.id = id;
         this.coinPrice = coinPrice;
         this.basePrice = basePrice;
-        this.realInappPrice = basePrice;
         this.videoPrice = videoPrice;
         this.baseHealth = baseHealth;
     }

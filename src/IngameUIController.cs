@@ -31,7 +31,6 @@ public class IngameUIController : MonoBehaviour
 
     public void ShowTime(int seconds)
     {
-        if (seconds < 0) seconds = 0;
         lbTime.text = (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00");
     }
 

@@ -20,10 +20,10 @@ public class MapBot
     public Color color;
     public int difficulty;
     public int moneyKill;
-    public int heroID = -1;
-    public int health = 100;
-    public int weaponID = -1;
-    public float scale = 1f;
+    public int heroID;
+    public int health;
+    public int weaponID;
+    public float scale;
 }
 
 [System.Serializable]

@@ -19,8 +19,7 @@ public class MenuMultiLanguage : MonoBehaviour
         {
             labels[i].text = GameData.instance.usingLanguage[keys[i]].Value;
         }
-        MenuUI menu = FindObjectOfType<MenuUI>();
-        if (menu != null)
-            menu.ShowLanguage();
+        // The menu's own labels (current level, endless best) follow.
+        FindObjectOfType<MenuUI>().ShowLanguage();
     }
 }

@@ -3,12 +3,10 @@ using UnityEngine;
 /// Switches every PartAnimation of the fighter between idle and run.
 /// </summary>
 public class PartAnimationController : MonoBehaviour {
-    public PartAnimation[] parts;
+    PartAnimation[] parts;
 
     void Awake () {
-        if (parts == null || parts.Length == 0){
-            parts = GetComponentsInChildren<PartAnimation>();
-        }
+        parts = GetComponentsInChildren<PartAnimation>();
     }
     public void IDLE(){
         foreach (var p in parts){

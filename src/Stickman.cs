@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 /// <summary>
 /// The fighter: health, team, markers, sounds and the ground and wall checks that movement and AI
-/// read. When a GameplayController is in the scene it is told through OnStickmanHit(victim,
-/// attacker), HoldForContinue(s) (true keeps the player at 0 health for the endless continue),
+/// read. When a GameplayController is in the scene it is told through OnStickmanHit(s),
+/// HoldForContinue(s) (true keeps the player at 0 health for the endless continue),
 /// OnStickmanDie(s) and CreateRandomWeapon(s).
 /// </summary>
 public class Stickman : MonoBehaviour {
@@ -55,39 +55,29 @@ public class Stickman : MonoBehaviour {
     float lastStepTime;
 
     public bool HasWeapon{
-        get{return Holder != null && Holder.CurrentWeapon != null;}
+        get{return Holder.CurrentWeapon != null;}
     }
     public bool Grabbing{
-        get{return Grabber != null && Grabber.joint != null;}
+        get{return Grabber.joint != null;}
     }
     /// <summary>
     /// Ground lies just below the hip: within the held height plus one unit.
     /// </summary>
     public bool isGrounded{
         get{
-            float reach = movement != null && movement.maintainHeight != null ? movement.maintainHeight.desiredHeight : 0f;
-            return Physics.Raycast(hip.position, Vector3.down, reach + 1f, groundLayerMask);
+            return Physics.Raycast(hip.position, Vector3.down, movement.maintainHeight.desiredHeight + 1f, groundLayerMask);
         }
     }
 
     void Awake () {
         movement = GetComponent<StickmanMovement>();
-        if (Holder == null){
-            Holder = GetComponentInChildren<WeaponHolder>();
-        }
-        if (Holder != null){
-            Holder.stickman = this;
-        }
-        if (listStickmanPart.Count == 0){
-            listStickmanPart.AddRange(GetComponentsInChildren<StickmanPart>());
-        }
+        Holder.stickman = this;
+        listStickmanPart.AddRange(GetComponentsInChildren<StickmanPart>());
         foreach (var sp in listStickmanPart){
             sp.stickman = this;
         }
         foreach (var h in new HeroShooter[]{spiderL, spiderR, ironmanL, ironmanR}){
-            if (h != null){
-                h.stickman = this;
-            }
+            h.stickman = this;
         }
     }
     void Start () {
@@ -137,12 +127,10 @@ public class Stickman : MonoBehaviour {
             return;
         }
         currentHealth = Mathf.Max(0, currentHealth - damage);
-        if (part != null){
-            part.ShowHit();
-        }
+        part.ShowHit();
         var gc = GameplayController.instance;
         if (gc != null){
-            gc.OnStickmanHit(this, attacker);
+            gc.OnStickmanHit(this);
         }
         if (currentHealth <= 0){
             // The endless mode may keep the player standing while the continue panel waits.
@@ -172,9 +160,7 @@ public class Stickman : MonoBehaviour {
         movement.CancelInvoke();
         foreach (var sp in listStickmanPart){
             sp.onAttackState = false;
-            if (sp.RBody != null){
-                sp.RBody.useGravity = true;
-            }
+            sp.RBody.useGravity = true;
         }
         if (HasWeapon){
             Holder.DropWeapon();
@@ -191,17 +177,13 @@ public class Stickman : MonoBehaviour {
     }
     public void Shield(){
         shielded = true;
-        if (shieldEffect != null){
-            shieldEffect.SetActive(true);
-        }
+        shieldEffect.SetActive(true);
         CancelInvoke("EndShield");
         Invoke("EndShield", shieldDuration);
     }
     void EndShield(){
         shielded = false;
-        if (shieldEffect != null){
-            shieldEffect.SetActive(false);
-        }
+        shieldEffect.SetActive(false);
     }
     /// <summary>
     /// The next hit deals double; the hit that lands clears it.
@@ -247,9 +229,6 @@ public class Stickman : MonoBehaviour {
         PlaySound(wolverineSound);
     }
     void PlaySound(AudioClip clip){
-        if (audioSource == null || clip == null){
-            return;
-        }
         audioSource.volume = GameConfig.instance.Sound * GameConfig.instance.SoundMultiplier;
         audioSource.PlayOneShot(clip);
     }

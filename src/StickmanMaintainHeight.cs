@@ -20,9 +20,6 @@ public class StickmanMaintainHeight : MonoBehaviour {
     }
     void Awake () {
         stickman = GetComponent<Stickman>();
-        if (hip == null){
-            hip = stickman.hip.GetComponent<Rigidbody>();
-        }
     }
     void FixedUpdate () {
         if (!allowMaintain){

@@ -21,15 +21,7 @@ public class Weapon : MonoBehaviour {
         get{return owner != null;}
     }
 
-    void Awake () {
-        if (rigidBody == null){
-            rigidBody = GetComponent<Rigidbody>();
-        }
-    }
     void FixedUpdate () {
-        FollowHolder();
-    }
-    void LateUpdate () {
         FollowHolder();
     }
     public void FollowHolder(){
@@ -45,7 +37,7 @@ public class Weapon : MonoBehaviour {
     /// A held weapon destroyed by a hazard leaves its owner unarmed.
     /// </summary>
     void OnDestroy(){
-        if (HasOwner && owner.Holder.CurrentWeapon == this){
+        if (HasOwner){
             owner.Holder.DropWeapon();
         }
     }
@@ -63,9 +55,7 @@ public class Weapon : MonoBehaviour {
         currentNumRounds--;
         FollowHolder();
         PlayAttackSound();
-        if (attackEffect != null){
-            attackEffect.SetActive(true);
-        }
+        attackEffect.SetActive(true);
         Shoot(owner, transform.position, -transform.up, shootRange, (int)(damage * owner.hitMultiplier));
     }
     public void StopAttack(){
@@ -74,9 +64,6 @@ public class Weapon : MonoBehaviour {
         }
     }
     public void PlayAttackSound(){
-        if (audioSource == null || attackSound == null){
-            return;
-        }
         audioSource.volume = GameConfig.instance.Sound * GameConfig.instance.SoundMultiplier;
         audioSource.PlayOneShot(attackSound);
     }
@@ -85,7 +72,7 @@ public class Weapon : MonoBehaviour {
     /// Hit-scan used by guns and hero shots: the nearest living enemy part along the ray takes
     /// a DirectHit; allies and the shooter are passed through, the ground stops the shot.
     /// </summary>
-    public static bool Shoot(Stickman shooter, Vector3 origin, Vector3 direction, float range, int damage){
+    public static void Shoot(Stickman shooter, Vector3 origin, Vector3 direction, float range, int damage){
         direction.z = 0;
         direction.Normalize();
         var hits = Physics.RaycastAll(origin, direction, range);
@@ -97,18 +84,12 @@ public class Weapon : MonoBehaviour {
                     continue;
                 }
                 sp.DirectHit(hit.point, direction, damage, shooter);
-                return true;
-            }
-            var box = hit.collider.GetComponent<SupplyBox>();
-            if (box != null){
-                box.TakeDamage(shooter);
-                return true;
+                return;
             }
             if (((1 << hit.collider.gameObject.layer) & shooter.groundLayerMask.value) != 0){
-                return false;
+                return;
             }
         }
-        return false;
     }
 
     void OnTriggerEnter(Collider other){

@@ -13,12 +13,6 @@ public class WeaponHolder : MonoBehaviour {
         get{return _currentWeapon;}
     }
 
-    void Awake () {
-        if (holdTransform == null){
-            holdTransform = transform;
-        }
-    }
-
     public void PickUp(Weapon w){
         if (CurrentWeapon != null){
             DropWeapon();
@@ -43,8 +37,6 @@ public class WeaponHolder : MonoBehaviour {
             w.delayedPickStick = stickman;
             w.Invoke("ClearDelayedPick", 1f);
             w.StopAttack();
-            w.transform.parent = null;
-            w.rigidBody.isKinematic = false;
             w.rigidBody.useGravity = true;
         }
         if (OnDropWeapon != null){

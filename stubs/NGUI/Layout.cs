@@ -1,5 +1,5 @@
-// Stands in for NGUI's layout and input parts: UIScrollView, UIDragScrollView, UIGrid,
-// UICenterOnChild and UISlider.
+// Stands in for NGUI's layout parts: UIScrollView, UIDragScrollView, UIGrid, UICenterOnChild
+// and UISlider.
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -25,15 +25,10 @@ public class UIScrollView : MonoBehaviour
     }
 }
 
-// Drags sent to an item (OnDrag, as NGUI's input sends them) scroll its scroll view.
+// Holds the scroll view its item's drags would scroll; no drag input reaches it here.
 public class UIDragScrollView : MonoBehaviour
 {
     public UIScrollView scrollView;
-
-    public void OnDrag(Vector2 delta)
-    {
-        if (enabled && scrollView != null) scrollView.MoveAbsolute(delta);
-    }
 }
 
 public class UIGrid : MonoBehaviour
@@ -88,11 +83,7 @@ public class UISlider : MonoBehaviour
     public UnityEvent onChange = new UnityEvent();
     private float mValue = 1f;
 
-    public float value
-    {
-        get { return mValue; }
-        set { Set(value, true); }
-    }
+    public float value { get { return mValue; } }
 
     public void Set(float newValue, bool notify)
     {

@@ -1,43 +1,23 @@
-// Stands in for NGUI's tweens: UITweener plays a 0..1 factor over duration seconds (after delay),
+// Stands in for NGUI's tweens: UITweener plays a 0..1 factor over duration seconds,
 // forward or in reverse, once; TweenPosition/Scale/Rotation/Alpha apply it to their object.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
-    public float delay;
-    // When the tween ends, callWhenFinished is sent to the scripts on eventReceiver
-    // (a reference that follows the clone when the object is instantiated).
-    public GameObject eventReceiver;
-    public string callWhenFinished;
 
     private float factor;
     private float direction = 1f;
-    private float waited;
 
-    public float tweenFactor { get { return factor; } }
-
-    protected virtual void Update()
+    void Update()
     {
-        float dt = Time.deltaTime;
-        if (waited < delay)
-        {
-            waited += dt;
-            return;
-        }
-        factor = Mathf.Clamp01(factor + (duration > 0f ? dt / duration : 1f) * direction);
+        factor = Mathf.Clamp01(factor + (duration > 0f ? Time.deltaTime / duration : 1f) * direction);
         OnUpdate(factor);
-        if (factor == (direction > 0f ? 1f : 0f))
-        {
-            enabled = false;
-            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-                foreach (MonoBehaviour m in eventReceiver.GetComponents<MonoBehaviour>()) Engine.Send(m, callWhenFinished);
-        }
+        if (factor == (direction > 0f ? 1f : 0f)) enabled = false;
     }
 
     public void ResetToBeginning()
     {
-        waited = 0f;
         factor = direction > 0f ? 0f : 1f;
         OnUpdate(factor);
     }
@@ -48,7 +28,6 @@ public abstract class UITweener : MonoBehaviour
 
     private void Play(float dir)
     {
-        if (!enabled) waited = 0f;
         direction = dir;
         enabled = true;
     }

@@ -6,7 +6,6 @@ public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
     public int width = 100;
-    public int height = 100;
 
     public float alpha
     {
@@ -15,7 +14,7 @@ public class UIWidget : MonoBehaviour
     }
 
     // Snaps the widget to whole pixels at scale 1, keeping a mirrored scale's sign.
-    public virtual void MakePixelPerfect()
+    public void MakePixelPerfect()
     {
         Vector3 p = transform.localPosition;
         transform.localPosition = new Vector3(Mathf.Round(p.x), Mathf.Round(p.y), p.z);
@@ -32,13 +31,7 @@ public class UILabel : UIWidget
 public class UISprite : UIWidget
 {
     public string spriteName;
-    private float mFillAmount = 1f;
-
-    public float fillAmount
-    {
-        get { return mFillAmount; }
-        set { mFillAmount = Mathf.Clamp01(value); }
-    }
+    public float fillAmount = 1f;
 }
 
 public class UI2DSprite : UIWidget
@@ -48,13 +41,7 @@ public class UI2DSprite : UIWidget
 
 public class UIPanel : MonoBehaviour
 {
-    private float mAlpha = 1f;
-
-    public float alpha
-    {
-        get { return mAlpha; }
-        set { mAlpha = Mathf.Clamp01(value); }
-    }
+    public float alpha = 1f;
 }
 
 public static class NGUIDebug

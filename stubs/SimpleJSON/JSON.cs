@@ -1,5 +1,4 @@
 // Stands in for the SimpleJSON library: read-only JSON nodes over System.Text.Json.
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
@@ -11,12 +10,12 @@ namespace SimpleJSON
     {
         public static JSONNode Parse(string text)
         {
-            return new JSONNode(JsonNode.Parse(text, null, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }));
+            return new JSONNode(JsonNode.Parse(text));
         }
     }
 
     // A node; a missing key or index gives an empty node (Value "", AsInt 0).
-    public class JSONNode : IEnumerable<JSONNode>
+    public class JSONNode
     {
         private readonly JsonNode node;
 
@@ -65,24 +64,12 @@ namespace SimpleJSON
             get { float f; return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0f; }
         }
 
-        public bool AsBool
-        {
-            get { bool b; return bool.TryParse(Value, out b) ? b : AsInt != 0; }
-        }
-
         public IEnumerator<JSONNode> GetEnumerator()
         {
             if (node is JsonArray a) foreach (var c in a) yield return new JSONNode(c);
             else if (node is JsonObject o) foreach (var kv in o) yield return new JSONNode(kv.Value);
         }
 
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-
         public static implicit operator string(JSONNode n) { return n == null ? null : n.Value; }
-
-        public override string ToString()
-        {
-            return node is JsonArray || node is JsonObject ? node.ToJsonString() : Value;
-        }
     }
 }

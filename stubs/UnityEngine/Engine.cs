@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Engine
     {
         public static bool Quit;
-        public static float FrameTime = 1f / 30;
+        const float FrameTime = 1f / 30;
         public static int Exceptions;
 
         internal static List<GameObject> objects = new List<GameObject>();
@@ -167,16 +167,15 @@ namespace UnityEngine
                 go.transform.parent?.kids.Remove(go.transform);
                 go.transform.parentT = null;
             }
-            else if (o is Transform) Debug.LogError("Destroying a Transform is not allowed");
-            else if (o is Component c)
+            else
             {
+                var c = (Component)o;
                 if (c.on) { c.on = false; Send(c, "OnDisable"); }
                 if (c is MonoBehaviour m) m.StopAllCoroutines();
                 if (c.awoken) Send(c, "OnDestroy");
                 c.destroyed = true;
                 c.gameObject.comps.Remove(c);
             }
-            else o.destroyed = true;
         }
 
         static void Bury(GameObject go)
@@ -208,14 +207,10 @@ namespace UnityEngine
 
         internal static void Send(Component c, string msg, object arg = null)
         {
-            if (!(c is MonoBehaviour mb)) return;
+            if (!(c is MonoBehaviour)) return;
             var m = Method(c.GetType(), msg, arg != null);
             if (m == null) return;
-            try
-            {
-                var r = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
-                if (r is IEnumerator e) StartCo(mb, e, null);
-            }
+            try { m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
@@ -252,8 +247,7 @@ namespace UnityEngine
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, name = name, first = r };
-            co.stack.Push(r);
+            var co = new Coroutine { owner = owner, name = name, routine = r };
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -261,29 +255,15 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            while (!co.done)
-            {
-                var top = co.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); co.done = true; break; }
-                if (co.done) break;
-                if (!more)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0) co.done = true;
-                    continue;
-                }
-                var y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-                co.frame = Time.frameCount;
-                co.waitFor = y as Coroutine;
-                if (y is WaitForSeconds w) { co.kind = 1; co.until = Time.time + w.seconds; }
-                else if (y is WaitForSecondsRealtime wr) { co.kind = 2; co.until = (float)Time.ut + wr.seconds; }
-                else if (y is WaitForFixedUpdate) co.kind = 3;
-                else co.kind = co.waitFor != null ? 4 : 0;
-                break;
-            }
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); more = false; }
+            if (!more) { co.done = true; return; }
+            var y = co.routine.Current;
+            co.frame = Time.frameCount;
+            if (y is WaitForSeconds w) { co.kind = 1; co.until = Time.time + w.seconds; }
+            else if (y is WaitForSecondsRealtime wr) { co.kind = 2; co.until = (float)Time.ut + wr.seconds; }
+            else co.kind = y is WaitForFixedUpdate ? 3 : 0;
         }
 
         static void Resume(bool fixedStep)
@@ -294,8 +274,7 @@ namespace UnityEngine
                 if (co.owner.destroyed) { co.done = true; continue; }
                 bool due = fixedStep ? co.kind == 3 : co.frame < Time.frameCount && (co.kind == 0
                     || co.kind == 1 && Time.time >= co.until
-                    || co.kind == 2 && Time.ut >= co.until
-                    || co.kind == 4 && co.waitFor.done);
+                    || co.kind == 2 && Time.ut >= co.until);
                 if (due) Advance(co);
             }
         }
@@ -341,8 +320,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        Escape = 27, Space = 32, A = 97, B, C, D, K = 107, N = 110, S = 115, V = 118
     }
 
     public static class Debug
@@ -362,15 +340,13 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> prefs = new Dictionary<string, object>();
-        public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key, int defaultValue) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static string GetString(string key, string defaultValue) => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) { prefs[key] = value; }
         public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
 
     public class TextAsset : Object
@@ -381,16 +357,11 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // Reads Resources/<path>.json, .txt or .bytes next to the program.
+        // Reads Resources/<path>.json next to the program as a TextAsset.
         public static T Load<T>(string path) where T : Object
         {
-            if (!typeof(T).IsAssignableFrom(typeof(TextAsset))) return null;
-            foreach (var ext in new[] { ".json", ".txt", ".bytes" })
-            {
-                var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-                if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } as T;
-            }
-            return null;
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) as T : null;
         }
     }
 }

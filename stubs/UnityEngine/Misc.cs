@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        public Color color = Color.white;
         public Vector2 mainTextureOffset;
         public void SetTextureOffset(string name, Vector2 value)
         {
@@ -16,7 +15,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material mat;
         public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
     }
@@ -31,7 +29,6 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[2];
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) => points[index];
     }
 
     public class AudioClip : Object
@@ -41,7 +38,7 @@ namespace UnityEngine
             new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
-    // Nothing is heard: a source counts as playing for its clip's length (while looping, until Stop).
+    // Nothing is heard: a source counts as playing for its clip's length (for ever while looping).
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -50,8 +47,7 @@ namespace UnityEngine
         double until = -1;
         public bool isPlaying => Time.ut < until;
         public void Play() { until = clip == null ? -1 : loop ? double.MaxValue : Time.ut + clip.length; }
-        public void Stop() { until = -1; }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1)
+        public void PlayOneShot(AudioClip oneShot)
         {
             if (oneShot != null) until = System.Math.Max(until, Time.ut + oneShot.length);
         }

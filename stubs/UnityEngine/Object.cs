@@ -1,5 +1,5 @@
 // Stands in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour,
-// coroutines and yield instructions, and the inspector attributes.
+// coroutines and their waits, and the inspector attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, true, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, true, position, rotation);
 
@@ -35,9 +34,9 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object obj)
         {
-            var t = obj is Component c ? c.transform : (obj as GameObject)?.transform;
-            while (t != null && t.parent != null) t = t.parent;
-            if (t != null) t.gameObject.kept = true;
+            var t = ((GameObject)obj).transform;
+            while (t.parent != null) t = t.parent;
+            t.gameObject.kept = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -143,7 +142,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool rect)
         {
@@ -171,13 +169,8 @@ namespace UnityEngine
         public Component AddComponent(Type t) => AddComp(t, true);
         internal Component AddComp(Type type, bool wake)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(r.m_Type0) == null) AddComp(r.m_Type0, wake);
-            if (type == typeof(RectTransform))
-            {
-                if (!(tr is RectTransform)) tr.ToRect();
-                return tr;
-            }
+            // A UI Graphic needs a RectTransform, as in Unity.
+            if (typeof(UI.Graphic).IsAssignableFrom(type) && !(tr is RectTransform)) tr.ToRect();
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -186,38 +179,23 @@ namespace UnityEngine
             return c;
         }
 
-        public Component GetComponent(Type t)
-        {
-            foreach (var c in comps) if (!c.destroyed && t.IsInstanceOfType(c)) return c;
-            return null;
-        }
         public T GetComponent<T>()
         {
             foreach (var c in comps) if (!c.destroyed && c is T t) return t;
             return default(T);
         }
-        public T[] GetComponents<T>()
+        // Active ones only, as Unity's default.
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            foreach (var c in comps) if (!c.destroyed && c is T t) list.Add(t);
+            Collect(this, list);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        static void Collect<T>(GameObject go, List<T> list)
         {
-            var all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(this, list, includeInactive);
-            return list.ToArray();
-        }
-        static void Collect<T>(GameObject go, List<T> list, bool inactive)
-        {
-            if (!inactive && !go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return;
             foreach (var c in go.comps) if (!c.destroyed && c is T t) list.Add(t);
-            foreach (var k in go.tr.kids) Collect(k.gameObject, list, inactive);
+            foreach (var k in go.tr.kids) Collect(k.gameObject, list);
         }
         public T GetComponentInParent<T>()
         {
@@ -239,11 +217,8 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public bool CompareTag(string t) => go.tag == t;
-        public Component GetComponent(Type t) => go.GetComponent(t);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
 
@@ -276,19 +251,13 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.m == (object)this && i.name == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCo(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Engine.Method(GetType(), methodName, value != null);
+            var m = Engine.Method(GetType(), methodName);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' not found on " + GetType().Name); return null; }
-            var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return Engine.StartCo(this, r, methodName);
+            return Engine.StartCo(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == this && c.first == routine) c.done = true;
-        }
         public void StopCoroutine(string methodName)
         {
             foreach (var c in Engine.coroutines) if (c.owner == this && c.name == methodName) c.done = true;
@@ -299,41 +268,31 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string name;
-        internal IEnumerator first;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal bool done;
-        // What it waits for: 0 next frame, 1 scaled time, 2 real time, 3 fixed step, 4 another coroutine.
+        // What it waits for: 0 next frame, 1 scaled time, 2 real time, 3 fixed step.
         internal int kind;
         internal float until;
         internal int frame;
-        internal Coroutine waitFor;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
+    public sealed class WaitForSecondsRealtime
     {
         internal float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForFixedUpdate { }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    }
 }

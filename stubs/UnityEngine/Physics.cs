@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force, Impulse, Acceleration }
 
     public class Rigidbody : Component
     {
@@ -36,29 +36,22 @@ namespace UnityEngine
             if (isKinematic || Body != this) return;
             float m = 0;
             foreach (var r in GetComponentsInChildren<Rigidbody>()) m += r.mass;
-            switch (mode)
-            {
-                case ForceMode.Force: dv += force / m * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: dv += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: dv += force / m; break;
-                default: dv += force; break;
-            }
+            if (mode != ForceMode.Acceleration) force /= m;
+            dv += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
+        // No turning is simulated: the force acts on the body as a whole.
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
             float dist = Vector3.Distance(position, explosionPosition);
             if (explosionRadius > 0 && dist > explosionRadius) return;
-            var dir = (position - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
-            AddForce(dir * (explosionRadius > 0 ? explosionForce * (1 - dist / explosionRadius) : explosionForce), mode);
+            AddForce((position - explosionPosition).normalized * (explosionRadius > 0 ? explosionForce * (1 - dist / explosionRadius) : explosionForce));
         }
     }
 
     public struct Bounds
     {
         public Vector3 center, extents;
-        public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
         public Vector3 ClosestPoint(Vector3 p) => new Vector3(Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y), Mathf.Clamp(p.z, min.z, max.z));
@@ -99,8 +92,7 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
+        public Vector3 point;
     }
 
     public class Collision
@@ -110,7 +102,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
     }
 
     public struct Ray
@@ -121,25 +112,23 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct LayerMask
     {
         int mask;
-        public int value { get { return mask; } set { mask = value; } }
+        public int value => mask;
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        const int DefaultRaycastLayers = ~4; // all but the Ignore Raycast layer
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         const float Skin = 0.01f;
         static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
@@ -147,10 +136,9 @@ namespace UnityEngine
         internal static void Clear()
         {
             ignored.Clear(); touching.Clear();
-            gravity = new Vector3(0, -9.81f, 0);
         }
 
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
+        public static void IgnoreCollision(Collider a, Collider b, bool ignore)
         {
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); }
             else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
@@ -239,7 +227,7 @@ namespace UnityEngine
             Rigidbody r1 = self.attachedRigidbody, r2 = other.attachedRigidbody;
             Vector3 v1 = r1 != null ? r1.Body.impact : Vector3.zero, v2 = r2 != null ? r2.Body.impact : Vector3.zero;
             return new Collision { collider = other, rigidbody = r2, relativeVelocity = v1 - v2,
-                contacts = new[] { new ContactPoint { point = (lo + hi) * 0.5f, normal = (p.center - q.center).normalized, thisCollider = self, otherCollider = other } } };
+                contacts = new[] { new ContactPoint { point = (lo + hi) * 0.5f } } };
         }
         static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
         static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
@@ -254,24 +242,24 @@ namespace UnityEngine
                 foreach (var c in rb.gameObject.comps.ToArray()) Engine.Send(c, msg, arg);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) =>
             Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             var all = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = default(RaycastHit);
             foreach (var h in all) if (hitInfo.collider == null || h.distance < hitInfo.distance) hitInfo = h;
             return hitInfo.collider != null;
         }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) =>
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask) =>
             Raycast(new Ray(start, end - start), out _, (end - start).magnitude, layerMask);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) =>
+            RaycastAll(new Ray(origin, direction), maxDistance, DefaultRaycastLayers);
 
         // Hits every enabled box the ray enters within maxDistance; boxes it starts inside are missed.
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
             foreach (var c in Engine.colliders)
@@ -279,7 +267,6 @@ namespace UnityEngine
                 if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var b = c.bounds;
                 float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-                int axis = 0;
                 bool miss = false;
                 for (int i = 0; i < 3 && !miss; i++)
                 {
@@ -290,24 +277,21 @@ namespace UnityEngine
                     if (Math.Abs(d) < 1e-8f) { miss = o < lo || o > hi; continue; }
                     float t1 = (lo - o) / d, t2 = (hi - o) / d;
                     if (t1 > t2) { var s = t1; t1 = t2; t2 = s; }
-                    if (t1 > tmin) { tmin = t1; axis = i; }
+                    tmin = Math.Max(tmin, t1);
                     tmax = Math.Min(tmax, t2);
                     miss = tmin > tmax;
                 }
                 if (miss || tmin < 0 || tmin > maxDistance) continue;
-                var n = Vector3.zero;
-                float sign = (axis == 0 ? ray.direction.x : axis == 1 ? ray.direction.y : ray.direction.z) > 0 ? -1 : 1;
-                if (axis == 0) n.x = sign; else if (axis == 1) n.y = sign; else n.z = sign;
-                hits.Add(new RaycastHit { point = ray.origin + ray.direction * tmin, normal = n, distance = tmin, collider = c });
+                hits.Add(new RaycastHit { point = ray.origin + ray.direction * tmin, distance = tmin, collider = c });
             }
             return hits.ToArray();
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             var list = new List<Collider>();
             foreach (var c in Engine.colliders)
-                if (c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius)
+                if (c.Live && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius)
                     list.Add(c);
             return list.ToArray();
         }

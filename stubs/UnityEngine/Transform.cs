@@ -1,10 +1,9 @@
 // Stands in for Unity's Transform, RectTransform, RectTransformUtility, Camera and Screen.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal List<Transform> kids = new List<Transform>();
@@ -27,7 +26,6 @@ namespace UnityEngine
         }
         public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public int childCount => kids.Count;
@@ -38,9 +36,7 @@ namespace UnityEngine
             parentT.kids.Remove(this);
             parentT.kids.Insert(0, this);
         }
-        public IEnumerator GetEnumerator() => new List<Transform>(kids).GetEnumerator();
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, parentT)) return;
@@ -101,8 +97,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public class Camera : Behaviour

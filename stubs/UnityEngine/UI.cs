@@ -6,40 +6,31 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform))]
     public class Graphic : MonoBehaviour
     {
-        public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-    }
+    public class Image : Graphic { }
 }
 
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour { }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+    public class BaseEventData { }
 
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
         public Camera pressEventCamera;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
-    public interface IEventSystemHandler { }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 }
 
 namespace UnityEngine.Events
