@@ -166,11 +166,7 @@ public static class GameplayScenes
         // The booster shop the supply box opens for free; its back button closes it.
         ShopBoosterUI booster = shop.boosterUI = Host.Add<ShopBoosterUI>(shop.gameObject, "ShopBoosterUI");
         booster.shopBooster = Panel(booster.gameObject, "shopBooster", "Boosters");
-        booster.shopBooster.AddComponent<UIPanel>();
-        booster.healItem = Host.BoosterRow(booster.shopBooster, "heal");
-        booster.shieldItem = Host.BoosterRow(booster.shopBooster, "shield");
-        booster.killItem = Host.BoosterRow(booster.shopBooster, "kill");
-        booster.weaponItem = Host.BoosterRow(booster.shopBooster, "weapon");
+        Host.BoosterRows(booster);
         booster.lbDesc = Label(booster.shopBooster, "lbDesc");
         booster.lbBack = Label(Button(booster.shopBooster, "btnCloseFreeBoosterPanel", null), "lbBack");
         return ui;

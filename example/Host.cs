@@ -42,8 +42,17 @@ public static class Host
         return c;
     }
 
-    // A booster shop row with its selector hidden.
-    public static BoosterItem BoosterRow(GameObject parent, string name)
+    // The booster shop's panel rows (heal, shield, kill, weapon), each with its selector hidden.
+    public static void BoosterRows(ShopBoosterUI shop)
+    {
+        shop.shopBooster.AddComponent<UIPanel>();
+        shop.healItem = BoosterRow(shop.shopBooster, "heal");
+        shop.shieldItem = BoosterRow(shop.shopBooster, "shield");
+        shop.killItem = BoosterRow(shop.shopBooster, "kill");
+        shop.weaponItem = BoosterRow(shop.shopBooster, "weapon");
+    }
+
+    static BoosterItem BoosterRow(GameObject parent, string name)
     {
         BoosterItem b = Add<BoosterItem>(parent, name + "Item");
         b.gameObject.AddComponent<UISprite>();

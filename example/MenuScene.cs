@@ -105,11 +105,7 @@ public static class MenuScene
 
         ShopBoosterUI booster = shop.boosterUI = Host.Add<ShopBoosterUI>(shop.gameObject, "ShopBoosterUI");
         booster.shopBooster = Panel(booster.gameObject, "shopBooster", "shop");
-        booster.shopBooster.AddComponent<UIPanel>();
-        booster.healItem = Host.BoosterRow(booster.shopBooster, "heal");
-        booster.shieldItem = Host.BoosterRow(booster.shopBooster, "shield");
-        booster.killItem = Host.BoosterRow(booster.shopBooster, "kill");
-        booster.weaponItem = Host.BoosterRow(booster.shopBooster, "weapon");
+        Host.BoosterRows(booster);
         Host.Fill(booster, booster.shopBooster);
 
         SaleOffUI sale = shop.saleOffUI = Host.Add<SaleOffUI>(shop.gameObject, "SaleOffUI");
