@@ -1,6 +1,7 @@
 // The host's command loop: loads the menu, then plays commands from standard input, one a line,
 // running frames between them ("#" starts a comment):
-//   tap [GameObjectName/]Component[#n].Method [args]   call a method as a button would (n-th match from 0)
+//   tap [GameObjectName/]Component[#n].Method [args]   call a method as a button would (n-th match from 0;
+//                                                       no setter, GameData or callsuccess… callback)
 //   key K | hold K | release K                          press (one frame) / hold / release a KeyCode
 //   drag Component x y | drop Component                 drag a joystick to a screen point / let it go
 //   touch x y                                           touch the screen (TouchToAttack)
@@ -50,7 +51,11 @@ public static class Program
             case "tap":
                 int dot = w[1].LastIndexOf('.');
                 Component c = Find(w[1].Substring(0, dot));
-                Call(c, w[1].Substring(dot + 1), w.Skip(2).ToArray());
+                string method = w[1].Substring(dot + 1);
+                // No button reaches a setter, GameData or a callsuccess… callback (the ad and billing stand-ins call those).
+                if (c is GameData || method.StartsWith("set_") || method.StartsWith("callsuccess"))
+                    throw new ArgumentException("no button reaches " + w[1]);
+                Call(c, method, w.Skip(2).ToArray());
                 Engine.Step();
                 break;
             case "key":
