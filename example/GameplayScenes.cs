@@ -136,7 +136,6 @@ public static class GameplayScenes
         hud.weaponBooster = Label(Button(h, "btnWeaponPickup", null), "lbCount");
         Button(h, "btnPauseGame", "||");
         hud.lbTime = Label(h, "lbTime");
-        hud.lbStage = Label(h, "lbStage");
         hud.lbCount = Label(h, "lbCount");
         hud.lbCount.gameObject.SetActive(false);
         hud.pausePanel = Panel(h, "pausePanel", "Paused");

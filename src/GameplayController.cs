@@ -167,7 +167,6 @@ public class GameplayController : MonoBehaviour
 
     void SpawnWave()
     {
-        ingameUI.ShowStage(map.playingwave + 1);
         foreach (MapBot b in map.data.bots)
         {
             if (b.order != map.playingwave) continue;
@@ -177,7 +176,6 @@ public class GameplayController : MonoBehaviour
 
     void SpawnEndlessStage()
     {
-        ingameUI.ShowStage(endlessStage + 1);
         Transform[] points = usingMap.botSpawnPosition;
         int diff = Mathf.Min(endless.mapStage, 3);
         for (int i = 0; i < endless.botStage; i++)
@@ -394,8 +392,6 @@ public class GameplayController : MonoBehaviour
     public void OnStickmanDie(Stickman s)
     {
         players.Remove(s);
-        // Bodies are cleared so that they do not pile up over the waves.
-        if (s.isBot) Destroy(s.gameObject, 3f);
 
         TutorialController tut = this as TutorialController;
         if (tut != null)

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The gameplay HUD: booster counts, game time, the 3-2-1 count, wave or endless stage, and the
-/// pause, win and lose panels. Buttons on the panels call GameplayController.
+/// The gameplay HUD: booster counts, game time, the 3-2-1 count, and the pause, win and lose
+/// panels. Buttons on the panels call GameplayController.
 /// </summary>
 public class IngameUIController : MonoBehaviour
 {
@@ -13,7 +13,6 @@ public class IngameUIController : MonoBehaviour
 
     public UILabel lbTime;
     public UILabel lbCount;
-    public UILabel lbStage;
 
     public GameObject pausePanel;
     public GameObject winPanel;
@@ -41,11 +40,6 @@ public class IngameUIController : MonoBehaviour
     {
         lbCount.gameObject.SetActive(count > 0);
         lbCount.text = count.ToString();
-    }
-
-    public void ShowStage(int stage)
-    {
-        lbStage.text = stage.ToString();
     }
 
     public void ShowPause(bool show)

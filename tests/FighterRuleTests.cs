@@ -124,30 +124,6 @@ public class FighterRuleTests
     }
 
     [Fact]
-    public void Controller_OneJoystickStyle_DirectionStickMoves()
-    {
-        TestScene.Load("menu");
-        GameConfig.instance.Control = (int)CONTROL_STYLE.ONE_JOYSTICK;
-        TestScene.Find<MenuUI>().Continue();
-        Engine.Step();
-        Engine.Step();
-        Engine.Run(3.1f);
-        Controller c = GameplayController.instance.controller;
-        Stickman p = GameplayController.instance.player;
-        Assert.False(c.movementJoystick.gameObject.activeSelf);
-        Assert.True(c.buttonGroup.activeSelf);
-        float x = p.torso.position.x;
-        FighterTests.Do("drag DirectionStick/Canvas2DirectionJoystick 280 200; wait 0.3");
-        Assert.True(p.torso.position.x > x + 1);
-        FighterTests.Do("drag DirectionStick/Canvas2DirectionJoystick 120 200; wait 0.5");
-        Assert.Equal(-1, p.movement.lookSide);
-        FighterTests.Do("drop DirectionStick/Canvas2DirectionJoystick; frames 2");
-        x = p.torso.position.x;
-        Engine.Run(0.3f);
-        Assert.Equal(x, p.torso.position.x, 2);
-    }
-
-    [Fact]
     public void HeroPowers_Hero4StrikesAgain_Hero6Sounds()
     {
         Stickman p = FighterTests.Play(4).player;

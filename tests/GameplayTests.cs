@@ -89,7 +89,6 @@ public class GameplayTests
         Engine.Run(7);
         Assert.Equal(1, g.map.playingwave);
         Assert.Equal(0, g.usingMap.prefabID);
-        Assert.Equal("2", g.ingameUI.lbStage.text);
         Assert.Equal(GAMEPLAY_STATE.PLAYING, g.State);
         Stickman last = Bots(g).Single();
         Assert.Equal(100, last.maxHealth);
@@ -118,7 +117,8 @@ public class GameplayTests
         Engine.Run(7);
         Assert.Equal(1, GameData.instance.EndlessBest);
         Assert.Equal(2, g.usingMap.prefabID);
-        Assert.Equal("2", g.ingameUI.lbStage.text);
+        Assert.Equal(0, g.endless.mapStage);
+        Assert.Equal(2, g.endless.botStage);
         Assert.Equal(2, Bots(g).Length);
 
         GameData.instance.Coin = 600;

@@ -306,6 +306,8 @@ public class MenuTests
     [Fact]
     public void J09_LuckySpin_FreeAndVideoSpinsGrantPrize_TimerCountsDown()
     {
+        // Seed 8: the free spin's prize lies right of the pointer, the video spin's left.
+        UnityEngine.Random.InitState(8);
         TestScene.Load("menu");
         LuckySpinUI s = TestScene.Find<LuckySpinUI>();
         Assert.Equal("Free spin ready!", s.lbTimeLeft.text);
@@ -331,7 +333,9 @@ public class MenuTests
         before = Stock();
         s.SpinWithVideo();
         Engine.Run(10);
-        Assert.Equal(Pays(s.slots.Single(x => x.lightUp.activeSelf)), Stock(before));
+        won = s.slots.Single(x => x.lightUp.activeSelf);
+        Assert.InRange(Vector3.Angle(won.transfrom.position - s.wheel.position, Vector3.up), 0, 10);
+        Assert.Equal(Pays(won), Stock(before));
 
         s.HideLuckySpin();
         GameData.instance.LastTimeFreeSpin = Time.time - 1195;
