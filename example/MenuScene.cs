@@ -18,7 +18,8 @@ public static class MenuScene
         langKeys.Clear();
         Camera cam = Host.Add<Camera>(null, "Main Camera");
         cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 0, -10);
+        cam.transform.position = new Vector3(0, 5, -10);
+        cam.orthographicSize = 8;
         // The demo fighters' hits fade over slowTimeDuration.
         GameTimeManager time = Host.Add<GameTimeManager>(null, "GameTimeManager");
         Prefabs.Set(time, "fixedDeltaTime", 0.02f);

@@ -40,14 +40,14 @@ public static class Prefabs
         return go;
     }
 
-    // One body segment: its own rigidbody (moving with the hip; the hip weighs 1, every other part
-    // 0.3: about 4 in all), box, sprite and StickmanPart.
+    // One body segment: its own rigidbody (moving with the hip; the hip weighs 10, every other part
+    // 3: about 43 in all), box, sprite and StickmanPart.
     static StickmanPart Part(GameObject go, float cy, float w, float h, List<Rigidbody> rigs, bool canHit = false, bool canGetHit = false)
     {
         go.tag = "Stickman";
         go.layer = StickmanLayer;
         Rigidbody rb = go.AddComponent<Rigidbody>();
-        rb.mass = rigs.Count == 0 ? 1f : 0.3f;
+        rb.mass = rigs.Count == 0 ? 10f : 3f;
         rigs.Add(rb);
         Box(go, cy, w, h);
         StickmanPart sp = go.AddComponent<StickmanPart>();
@@ -57,14 +57,15 @@ public static class Prefabs
         return sp;
     }
 
-    // A limb hanging from (x, y) with a striking end part; its AimTarget turns it about the joint.
+    // A limb hanging from (x, y) with a striking end part whose box reaches endReach past it; its
+    // AimTarget turns it about the joint.
     static AimTarget Limb(GameObject parent, string name, float x, float y, float length, string endName, float endAt,
-        List<Rigidbody> rigs, out StickmanPart end, out HingeJoint endJoint)
+        float endReach, List<Rigidbody> rigs, out StickmanPart end, out HingeJoint endJoint)
     {
         GameObject limb = At(parent, name, x, y);
         Part(limb, -length / 2, 0.25f, length, rigs);
         GameObject e = At(limb, endName, 0, -endAt);
-        end = Part(e, 0, 0.4f, 0.4f, rigs, true);
+        end = Part(e, -endReach / 2, 0.4f, 0.4f + endReach, rigs, true);
         endJoint = e.AddComponent<HingeJoint>();
         endJoint.connectedBody = limb.GetComponent<Rigidbody>();
         endJoint.useLimits = true;
@@ -108,10 +109,10 @@ public static class Prefabs
         Part(head, 0, 0.8f, 0.8f, rigs);
         StickmanPart handL, handR, kneeL, kneeR;
         HingeJoint elbowL, elbowR, jKneeL, jKneeR;
-        AimTarget armL = Limb(torso, "ArmL", 0, 0.8f, 3.4f, "HandL", 3.4f, rigs, out handL, out elbowL);
-        AimTarget armR = Limb(torso, "ArmR", 0, 0.8f, 3.4f, "HandR", 3.4f, rigs, out handR, out elbowR);
-        AimTarget legL = Limb(root, "LegL", -0.15f, -0.2f, 1.8f, "KneeL", 1.6f, rigs, out kneeL, out jKneeL);
-        AimTarget legR = Limb(root, "LegR", 0.15f, -0.2f, 1.8f, "KneeR", 1.6f, rigs, out kneeR, out jKneeR);
+        AimTarget armL = Limb(torso, "ArmL", 0, 0.8f, 3.4f, "HandL", 3.4f, 1.2f, rigs, out handL, out elbowL);
+        AimTarget armR = Limb(torso, "ArmR", 0, 0.8f, 3.4f, "HandR", 3.4f, 1.2f, rigs, out handR, out elbowR);
+        AimTarget legL = Limb(root, "LegL", -0.15f, -0.2f, 1.8f, "KneeL", 1.6f, 0, rigs, out kneeL, out jKneeL);
+        AimTarget legR = Limb(root, "LegR", 0.15f, -0.2f, 1.8f, "KneeR", 1.6f, 0, rigs, out kneeR, out jKneeR);
         foreach (AimTarget leg in new[] { legL, legR })
         {
             PartAnimation pa = leg.gameObject.AddComponent<PartAnimation>();
@@ -156,7 +157,7 @@ public static class Prefabs
         m.moveForce = 2000;
         m.jumpForce = 180;
         m.attackForce = 1000;
-        m.pushBackForce = 600;
+        m.pushBackForce = 3000;
         m.maintainHeight = mh;
         m.aimer = armR;
         Set(m, "stickmanHip", root.GetComponent<Rigidbody>());

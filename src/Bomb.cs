@@ -3,6 +3,7 @@ using UnityEngine;
 public class Bomb : MonoBehaviour
 {
     Vector3 _pos;
+    bool _blown;
 
     float _triggerForce = 20;
     float _blowForce = 5000;
@@ -21,6 +22,12 @@ public class Bomb : MonoBehaviour
 
     public void Blow()
     {
+        // Every part of a fighter that lands on it reports the same hit: it blows once.
+        if (_blown)
+        {
+            return;
+        }
+        _blown = true;
         _pos = transform.position;
         foreach (Collider c in Physics.OverlapSphere(_pos, _blowRadius))
             if (c.attachedRigidbody != null)

@@ -392,7 +392,6 @@ public class GameplayController : MonoBehaviour
     public void OnStickmanDie(Stickman s)
     {
         players.Remove(s);
-
         TutorialController tut = this as TutorialController;
         if (tut != null)
         {

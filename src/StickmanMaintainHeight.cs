@@ -1,6 +1,6 @@
 using UnityEngine;
 /// <summary>
-/// Keeps the hip desiredHeight above the ground below it while allowed (the ragdoll has no
+/// Holds the hip toward desiredHeight above the ground below it while allowed (the ragdoll has no
 /// muscles, so this is what keeps it standing). Turned off during jumps, stuns and death.
 /// </summary>
 public class StickmanMaintainHeight : MonoBehaviour {
@@ -8,6 +8,8 @@ public class StickmanMaintainHeight : MonoBehaviour {
     public bool allowMaintain = true;
     public float desiredHeight = 2f;
     public float reach = 1f;
+    public float stiffness = 400f;
+    public float damping = 40f;
     Stickman stickman;
 
     /// <summary>
@@ -27,12 +29,10 @@ public class StickmanMaintainHeight : MonoBehaviour {
         }
         RaycastHit hit;
         if (Physics.Raycast(hip.position, Vector3.down, out hit, desiredHeight + reach, stickman.groundLayerMask)){
-            var p = hip.position;
-            p.y = hit.point.y + desiredHeight;
-            hip.position = p;
-            var v = hip.velocity;
-            v.y = 0;
-            hip.velocity = v;
+            // A damped spring toward the height that also bears the weight; a stronger push (Down)
+            // outweighs it.
+            var lift = (hit.point.y + desiredHeight - hip.position.y) * stiffness - hip.velocity.y * damping - Physics.gravity.y;
+            hip.AddForce(Vector3.up * lift, ForceMode.Acceleration);
         }
     }
 }

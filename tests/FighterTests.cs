@@ -134,7 +134,7 @@ public class FighterTests
     }
 
     [Fact]
-    public void J16_PlayerControl_KeysSticksTouchAndBlock()
+    public void J16_PlayerControl_KeysSticksTouchDownAndBlock()
     {
         GameplayController gc = Play();
         Stickman p = gc.player;
@@ -151,6 +151,14 @@ public class FighterTests
         Assert.True(p.movement.jumping);
         Assert.True(p.hip.position.y > y + 1);
         Engine.Run(1.5f);
+        Do("hold S; wait 0.2");
+        for (int i = 0; i < 6; i++)
+        {
+            Engine.Step();
+            Assert.True(p.hip.position.y < y - 0.5f);
+        }
+        Do("release S; wait 1");
+        Assert.InRange(p.hip.position.y, y - 0.1f, y + 0.1f);
 
         Stick(1, 0);
         Assert.True(p.movement.nonWeaponAttack);
@@ -177,11 +185,16 @@ public class FighterTests
         gc.enableAI = false;
         Stickman p = gc.player, bot = Bot(gc);
         WalkTo(p, bot.torso.position.x, 4);
+        float x = bot.hip.position.x;
         Stick(1, 0);
         Assert.Equal(50, bot.currentHealth);
         Color flash = bot.torso.GetComponent<SpriteRenderer>().color;
         Assert.True(flash.r > 0.9f && flash.g < 0.1f);
         Assert.True(bot.movement.onOutControl);
+        // Pushed back along the hit, then in control again.
+        Engine.Run(0.5f);
+        Assert.True(bot.hip.position.x > x + 0.5f);
+        Assert.False(bot.movement.onOutControl);
 
         for (int i = 0; i < 20 && bot.isAlive; i++)
         {

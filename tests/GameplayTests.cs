@@ -168,11 +168,11 @@ public class GameplayTests
         box.SetBox(SUPPLY_TYPE.BOOSTER);
         Engine.Run(0.5f);
         const string stick = "AttackStick/CanvasCustomJoyStick";
-        // Punch right into the box, then step back with a punch to the left.
+        // Punch down-right into the box, then step back with a punch to the left.
         for (int i = 0; i < 8 && box != null; i++)
         {
-            Program.Run("drag", stick, i % 2 == 0 ? "1180" : "980", "200");
-            Engine.Run(0.3f);
+            Program.Run("drag", stick, i % 2 == 0 ? "1180" : "980", "140");
+            Engine.Run(0.2f);
             Program.Run("drop", stick);
             Engine.Run(0.3f);
             if (i == 0)
@@ -232,14 +232,19 @@ public class GameplayTests
         Engine.Run(3);
         Assert.False(p.gameObject.activeSelf);
 
-        // The factory: a bomb hit hard blows the fighter away; the laser runs 3 s in 7.
+        // The factory: a bomb hit hard blows once, throwing the fighter back up; the laser runs 3 s in 7.
         g = Play(1);
         bot = Bots(g)[1];
         Bomb bomb = Object.FindObjectOfType<Bomb>();
+        Rigidbody hip = bot.hip.GetComponent<Rigidbody>();
         Put(bot, 2, 5, -30);
-        Engine.Run(0.2f);
+        Engine.Step();
+        float falling = hip.velocity.y;
+        Engine.Step();
         Assert.True(bomb == null);
-        Assert.True(bot.hip.GetComponent<Rigidbody>().velocity.y > 20);
+        // Each part that lands on it reports the hit in the same step; one blast gives each of the 12
+        // parts at most 5000 over a step on the fighter's 43, 28 in all.
+        Assert.InRange(hip.velocity.y - falling, 10, 28);
         Laser laser = Object.FindObjectOfType<Laser>();
         Assert.False(laser.objectLaser.activeSelf);
         Engine.Run(4);

@@ -405,7 +405,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J12_DemoFight_RandomBackground_TwoColouredBotsFight()
+    public void J12_DemoFight_RandomBackground_TwoColouredBotsFightInTheArena()
     {
         TestScene.Load("menu");
         VisualMenu v = TestScene.Find<VisualMenu>();
@@ -419,6 +419,24 @@ public class MenuTests
         for (int i = 0; i < 60 && v.stick1.currentHealth + v.stick2.currentHealth == 200; i++)
             Engine.Run(0.5f);
         Assert.True(v.stick1.currentHealth + v.stick2.currentHealth < 200);
+        // The arena's walls and floor hold both fighters over a minute of fighting.
+        for (int i = 0; i < 120; i++)
+        {
+            Engine.Run(0.5f);
+            foreach (Stickman s in new[] { v.stick1, v.stick2 })
+                Assert.True(Mathf.Abs(s.hip.position.x) < 11.5f && s.hip.position.y > 0);
+        }
+        // A body thrown at a wall stops there; slid along the floor, it comes to rest.
+        Stickman body = v.stick1;
+        body.TakeFallDamage();
+        Rigidbody hip = body.hip.GetComponent<Rigidbody>();
+        hip.velocity = new Vector3(-30, 5, 0);
+        Engine.Run(2);
+        Assert.InRange(body.hip.position.x, -11.3f, -11.1f);
+        hip.velocity = new Vector3(8, 0, 0);
+        Engine.Run(3);
+        Assert.Equal(0, hip.velocity.x);
+        Assert.InRange(body.hip.position.x, -9, -6);
     }
 
     [Fact]

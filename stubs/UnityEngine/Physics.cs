@@ -1,5 +1,6 @@
-// Stands in for Unity's 3D physics, kept plain: free rigidbodies take forces and gravity and rest on
-// static colliders; colliders are boxes for overlap messages and queries; joints only hold values.
+// Stands in for Unity's 3D physics, kept plain: free rigidbodies take forces and gravity and are
+// stopped by static colliders; colliders are boxes for overlap messages and queries; joints only
+// hold values.
 using System;
 using System.Collections.Generic;
 
@@ -30,14 +31,17 @@ namespace UnityEngine
             }
         }
 
-        // Forces move a free body as one: its mass is the sum of the rigidbodies it carries.
+        // Forces move a free body as one: its mass is the sum of the rigidbodies it carries. A force
+        // on a carried rigidbody acts on that free body (an acceleration weighs the carried mass).
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic || Body != this) return;
+            var body = Body;
+            if (isKinematic || body.isKinematic) return;
             float m = 0;
-            foreach (var r in GetComponentsInChildren<Rigidbody>()) m += r.mass;
+            foreach (var r in body.GetComponentsInChildren<Rigidbody>()) m += r.mass;
             if (mode != ForceMode.Acceleration) force /= m;
-            dv += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
+            else if (body != this) force *= mass / m;
+            body.dv += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         }
         // No turning is simulated: the force acts on the body as a whole.
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
@@ -128,8 +132,8 @@ namespace UnityEngine
     public static class Physics
     {
         const int DefaultRaycastLayers = ~4; // all but the Ignore Raycast layer
-        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
-        const float Skin = 0.01f;
+        public static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
+        const float Skin = 0.01f, Friction = 1;
         static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
 
@@ -159,37 +163,50 @@ namespace UnityEngine
                 if (rb.useGravity) v += gravity * dt;
                 rb.velocity = rb.impact = v;
                 rb.transform.position += v * dt;
-                Rest(rb, v * dt, live);
+                Rest(rb, v * dt, live, dt);
             }
             Contacts(live);
         }
 
-        // Lifts a free body out of the static colliders it sank into from above.
-        static void Rest(Rigidbody rb, Vector3 move, List<Entry> live)
+        // Pushes a free body's own colliders out of the static colliders they went into: back the way
+        // they came (else along the least overlap), dropping the speed into them. A body lying on
+        // one slows to rest.
+        static void Rest(Rigidbody rb, Vector3 move, List<Entry> live, float dt)
         {
-            for (int pass = 0; pass < 3; pass++)
+            bool lying = false;
+            for (int pass = 0, pushed = 1; pass < 3 && pushed > 0; pass++)
             {
-                float lift = 0;
+                pushed = 0;
                 foreach (var e in live)
                 {
-                    if (e.body != rb || e.c.isTrigger) continue;
-                    var b = e.c.bounds;
+                    if (e.rb != rb || e.c.isTrigger) continue;
                     foreach (var s in live)
                     {
                         if (s.rb != null || s.c.isTrigger || ignored.Contains((e.c, s.c))) continue;
-                        var g = s.c.bounds;
+                        Bounds b = e.c.bounds, g = s.c.bounds;
                         if (!b.Overlap(g, 0)) continue;
-                        float dy = g.max.y - b.min.y;
-                        float dx = Math.Min(b.max.x - g.min.x, g.max.x - b.min.x);
-                        bool fromAbove = b.min.y - move.y >= g.max.y - Skin;
-                        if (fromAbove || dy <= dx && b.center.y > g.center.y) lift = Math.Max(lift, dy);
+                        Vector3 was = b.center - move;
+                        float ox = Math.Min(b.max.x - g.min.x, g.max.x - b.min.x), oy = Math.Min(b.max.y - g.min.y, g.max.y - b.min.y);
+                        bool clearX = Math.Abs(was.x - g.center.x) >= b.extents.x + g.extents.x - Skin;
+                        bool clearY = Math.Abs(was.y - g.center.y) >= b.extents.y + g.extents.y - Skin;
+                        var push = clearY || !clearX && oy <= ox
+                            ? new Vector3(0, was.y > g.center.y ? oy : -oy, 0)
+                            : new Vector3(was.x > g.center.x ? ox : -ox, 0, 0);
+                        rb.transform.position += push;
+                        move += push;
+                        var v = rb.velocity;
+                        if (push.x * v.x < 0) v.x = 0;
+                        if (push.y * v.y < 0) v.y = 0;
+                        rb.velocity = v;
+                        lying |= push.y > 0;
+                        pushed++;
                     }
                 }
-                if (lift <= 0) return;
-                rb.transform.position += new Vector3(0, lift, 0);
-                if (rb.velocity.y < 0) rb.velocity = new Vector3(rb.velocity.x, 0, rb.velocity.z);
-                move.y += lift;
             }
+            if (!lying) return;
+            var f = rb.velocity;
+            f.x = Math.Sign(f.x) * Math.Max(0, Math.Abs(f.x) - Friction * -gravity.y * dt);
+            rb.velocity = f;
         }
 
         static void Contacts(List<Entry> live)
