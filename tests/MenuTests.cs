@@ -306,8 +306,6 @@ public class MenuTests
     [Fact]
     public void J09_LuckySpin_FreeAndVideoSpinsGrantPrize_TimerCountsDown()
     {
-        // Seed 8: the free spin's prize lies right of the pointer, the video spin's left.
-        UnityEngine.Random.InitState(8);
         TestScene.Load("menu");
         LuckySpinUI s = TestScene.Find<LuckySpinUI>();
         Assert.Equal("Free spin ready!", s.lbTimeLeft.text);
@@ -319,6 +317,8 @@ public class MenuTests
         Assert.False(s.popupPanel.activeSelf);
 
         int[] before = Stock();
+        // Seeded: the free spin's prize lies right of the pointer, then the video spin's left.
+        UnityEngine.Random.InitState(0);
         s.SpinWithFree();
         Engine.Run(10);
         SpinSlot won = s.slots.Single(x => x.lightUp.activeSelf);
@@ -331,6 +331,7 @@ public class MenuTests
         Assert.True(s.groupPayToSpin.activeSelf);
 
         before = Stock();
+        UnityEngine.Random.InitState(0);
         s.SpinWithVideo();
         Engine.Run(10);
         won = s.slots.Single(x => x.lightUp.activeSelf);
