@@ -204,12 +204,13 @@ public static class Prefabs
         return w;
     }
 
-    // Indexed by weapon id (GreatWeaponPool ids 0..2, the ids of the level data).
+    // Indexed by weapon id (GreatWeaponPool ids 0..2, the ids of the level data). The sword reaches
+    // 1 past the hand's box, and bots swing it from that reach, so its hit lands before the hand's.
     public static Weapon[] Weapons(GameObject holder)
     {
         return new[]
         {
-            Arm(holder, "Sword", WEAPON_TYPE.MELEE, 25, 0.35f, 3.5f, 0, 0, 1.2f),
+            Arm(holder, "Sword", WEAPON_TYPE.MELEE, 25, 0.35f, 4.2f, 0, 0, 2.4f),
             Arm(holder, "Pistol", WEAPON_TYPE.RANGED, 15, 0.4f, 10, 5, 12, 0.8f),
             Arm(holder, "Rifle", WEAPON_TYPE.RANGED, 8, 0.15f, 12, 3, 30, 1.4f),
         };

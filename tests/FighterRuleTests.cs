@@ -90,12 +90,15 @@ public class FighterRuleTests
         Assert.False(p.HasWeapon);
         Assert.True(pistol == null);
 
-        p.Holder.PickUp(gc.CreateWeapon(0, p.torso.position));
+        // A swing from where a bot swings it (1.4 times its preferred range) lands the sword, not the hand.
+        Weapon sword = gc.CreateWeapon(0, p.torso.position);
+        p.Holder.PickUp(sword);
         Engine.Run(0.5f);
-        FighterTests.WalkTo(p, near.torso.position.x, 6);
+        near.transform.position = p.transform.position + Vector3.right * sword.preferedRange * 1.4f;
+        Engine.Step();
         FighterTests.Stick(1, 0);
         Engine.Run(0.3f);
-        Assert.InRange(near.currentHealth, 10, 20);
+        Assert.Equal(20, near.currentHealth);
     }
 
     [Fact]
