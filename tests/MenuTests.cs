@@ -418,7 +418,7 @@ public class MenuTests
         Assert.NotEqual(v.stick1.startColor, v.stick2.startColor);
         Assert.Same(v.stick2, v.stick1.GetComponent<StickmanAI>().TargetStickman);
         Assert.Same(v.stick1, v.stick2.GetComponent<StickmanAI>().TargetStickman);
-        // The first hit lands in a second or two, seldom after ten.
+        // With this seed the first hit lands after 5.5 s.
         for (int i = 0; i < 60 && v.stick1.currentHealth + v.stick2.currentHealth == 200; i++)
             Engine.Run(0.5f);
         Assert.True(v.stick1.currentHealth + v.stick2.currentHealth < 200);
