@@ -111,13 +111,15 @@ public class LuckySpinUI : MonoBehaviour
 
         panel.SetActive(false);
 
-        // Closing mid-spin stops the animation but still grants the prize already chosen.
+        // Closing mid-spin stops the animation but still grants the prize already chosen, unless
+        // the wheel has stopped and paid it.
         if(spinningcoro != null)
             StopCoroutine(spinningcoro);
 
         if (spinning)
         {
-            Reward(savePrize);
+            if (savePrize != null)
+                Reward(savePrize);
 
             // A free spin cut short still starts the cooldown, unless a cooldown start time is
             // already set.
@@ -218,6 +220,7 @@ public class LuckySpinUI : MonoBehaviour
 
             // Spin start is deferred to Update because the ad success callback may not run on the
             // main thread.
+            lock (ExecuteOnMainThread)
             ExecuteOnMainThread.Enqueue(() => {
                 StartSpin(false);
 
@@ -239,7 +242,9 @@ public class LuckySpinUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Drains every queued action each frame, in order.
+        // Drains every queued action each frame, in order, under the lock the ad callback
+        // enqueues with.
+        lock (ExecuteOnMainThread)
         while (ExecuteOnMainThread.Count > 0)
         {
             ExecuteOnMainThread.Dequeue().Invoke();
@@ -251,9 +256,10 @@ public class LuckySpinUI : MonoBehaviour
         if (spinning) return;
         if (freespinturns > 0)
         {
-            // The turn is used before spinning; the cooldown starts only when the free spin
-            // finishes.
+            // The turn is used before spinning and the cooldown starts with it, so the timer cannot
+            // give the turn back mid-spin; it restarts when the free spin finishes.
             freespinturns--;
+            GameData.instance.LastTimeFreeSpin = Time.time;
 
             StartSpin(true);
 
@@ -345,6 +351,7 @@ public class LuckySpinUI : MonoBehaviour
         prize.lightUp.SetActive(true);
 
         Reward(prize);
+        savePrize = null;
 
         GameMusicPlayer.instance.PlaySpinReward();
 

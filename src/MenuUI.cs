@@ -216,6 +216,7 @@ public class MenuUI : MonoBehaviour
 		}
 		today = day;
 		dailyBonusPanel.SetActive(true);
+		MenuLevel++;
 	}
 
 	public void CollectPrize()

@@ -44,7 +44,8 @@ public class WorldItem : MonoBehaviour
 		}
 
         // Every WorldItem drains the shared static queue, so whichever updates first runs the
-        // actions.
+        // actions. The lock keeps an ad callback's Enqueue off the queue while it drains.
+        lock (ExecuteOnMainThread)
         while (ExecuteOnMainThread.Count > 0)
         {
             ExecuteOnMainThread.Dequeue().Invoke();
@@ -105,6 +106,7 @@ public class WorldItem : MonoBehaviour
 	public void callsuccesstryfree()
 	{
 		// Runs through the main-thread queue because this handler is the ad reward callback.
+		lock (ExecuteOnMainThread)
 		ExecuteOnMainThread.Enqueue(delegate {
 			// A TryFreeHero of -1 marks this try as a map trial, which MenuUI.Start checks on
 			// return.

@@ -80,6 +80,8 @@ public class MenuTests
         Engine.Run(1);
         Assert.False(m.dailyBonusPanel.activeSelf);
         Assert.True(m.mVisual.activeSelf);
+        m.SelectLevels();
+        Assert.Equal(0f, GameConfig.instance.SoundMultiplier);
 
         TestScene.Open("menu");
         Assert.False(TestScene.Find<MenuUI>().dailyBonusPanel.activeSelf);
@@ -329,21 +331,32 @@ public class MenuTests
         Assert.StartsWith("[b]19:5", s.lbTimeLeft.text);
         Assert.False(s.tickicon.activeSelf);
         Assert.True(s.groupPayToSpin.activeSelf);
+        Assert.Equal(0, s.freespinturns);
 
+        // Closed while the lights flash: the wheel has paid, so closing pays nothing more.
         before = Stock();
         UnityEngine.Random.InitState(0);
         s.SpinWithVideo();
-        Engine.Run(10);
+        do Engine.Step(); while (!s.slots.Any(x => x.lightUp.activeSelf));
+        s.HideLuckySpin();
         won = s.slots.Single(x => x.lightUp.activeSelf);
         Assert.InRange(Vector3.Angle(won.transfrom.position - s.wheel.position, Vector3.up), 0, 10);
         Assert.Equal(Pays(won), Stock(before));
 
-        s.HideLuckySpin();
         GameData.instance.LastTimeFreeSpin = Time.time - 1195;
         Engine.Run(6);
         Assert.Equal("Free spin ready!", s.lbTimeLeft.text);
         Assert.True(s.tickicon.activeSelf);
         Assert.True(s.popupPanel.activeSelf);
+
+        // A free spin closed mid-spin still starts the cooldown.
+        s.ShowLuckySpin();
+        s.SpinWithFree();
+        Engine.Run(1);
+        s.HideLuckySpin();
+        Engine.Run(1);
+        Assert.StartsWith("[b]19:5", s.lbTimeLeft.text);
+        Assert.Equal(0, s.freespinturns);
     }
 
     [Fact]

@@ -46,7 +46,7 @@ namespace DailyMissionHayVaiLoz {
             if (coin > 0) {
                 lbCoin.text = "[b]" + coin + "";
                 lbProg.text = "[b][FFFD00FF]" + data.amount + "[-]/" + data.GetCurrentStage ();
-                sprProg.width = (int) (74f * data.amount / data.GetCurrentStage ());
+                sprProg.width = (int) (74f * Mathf.Clamp01 ((float) data.amount / data.GetCurrentStage ()));
                 lbDesc.text = data.GoalDesc;
             }
         }

@@ -142,6 +142,8 @@ namespace DailyMissionHayVaiLoz
 
                     if (dailydata.TotallyDone())
                     {
+                        // Taken out of the grid first, since Destroy waits for the frame's end.
+                        itemCall.transform.parent = null;
                         Destroy(itemCall.gameObject);
                         grd.Reposition();
                         // Scroll reset is delayed so it runs after the destroyed row is gone and
