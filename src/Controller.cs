@@ -333,7 +333,7 @@ public class Controller : MonoBehaviour {
         Transform nearestPlayer = null;
         foreach (Stickman s in GameplayController.instance.players) {
             // Any stickman whose allyFlag differs from the player's counts as an enemy.
-            if (s.allyFlag != currentStickmanMovement.stickman.allyFlag) {
+            if (currentStickmanMovement != null && s.allyFlag != currentStickmanMovement.stickman.allyFlag) {
                 float dist = Vector3.Distance(s.torso.position, currentStickmanMovement.stickman.torso.position);
                 if (dist < minDist) {
                     minDist = dist;
@@ -344,7 +344,7 @@ public class Controller : MonoBehaviour {
         if (nearestPlayer != null)
             currentStickmanMovement.TouchAttack(nearestPlayer.position);
         else 
-            if (currentStickmanMovement != null) currentStickmanMovement.TouchAttack(new Vector3(currentStickmanMovement.lookSide, 0, 0));
+            if (currentStickmanMovement != null) currentStickmanMovement.TouchAttack(currentStickmanMovement.stickman.hip.position + new Vector3(currentStickmanMovement.lookSide, 0, 0));
         if (GameData.instance.Tutorial >= 0 && !callingTut) {
             callingTut = true;
 

@@ -31,6 +31,11 @@ public class MoveRepeat : MonoBehaviour
         v2Index = UnityEngine.Random.Range(0, v2list.Length);
         InvokeRepeating("MoveJoy", UnityEngine.Random.Range(0f, 1.2f), UnityEngine.Random.Range(2.5f, 3f));
     }
+
+    void OnDisable()
+    {
+        CancelInvoke("MoveJoy");
+    }
     
     private void MoveJoy()
     {

@@ -533,11 +533,18 @@ public class StickmanMovement : MonoBehaviour {
     }
 
     Coroutine cStun;
+    float stunHeight;
+    Coroutine cPushBack;
     public void stickHitPushBack(Vector3 position,Vector3 direction,Rigidbody rb){
-        // The string overload only stops coroutines started by name, and this one starts by
-        // reference, so overlapping push-backs can stack.
-        StopCoroutine("coroPushBack");
-        StartCoroutine(coroPushBack(position,direction,rb));
+        // An uncontrolled fighter gets no push-back, and the running one that gives control back
+        // is left to end; otherwise it is stopped by its reference, so push-backs never stack.
+        if (onOutControl){
+            return;
+        }
+        if (cPushBack != null){
+            StopCoroutine(cPushBack);
+        }
+        cPushBack = StartCoroutine(coroPushBack(position,direction,rb));
     }
     IEnumerator coroPushBack(Vector3 position,Vector3 direction,Rigidbody rb){
         // An already uncontrolled fighter gets no push-back. Otherwise control is restored after
@@ -586,6 +593,8 @@ public class StickmanMovement : MonoBehaviour {
     public void Stun(float duration){
         if (cStun != null){
             StopCoroutine(cStun);
+            // The stopped stun never put the height back, so it goes back before the next saves it.
+            maintainHeight.desiredHeight = stunHeight;
         }
         cStun = StartCoroutine(coroStun(duration));
     }
@@ -593,11 +602,11 @@ public class StickmanMovement : MonoBehaviour {
         onOutControl = true;
         // Height keeping drops to 0 during the stun. The previous value comes back only if the
         // fighter is still alive when it ends.
-        var desiredHeight = maintainHeight.desiredHeight;
+        stunHeight = maintainHeight.desiredHeight;
         maintainHeight.desiredHeight = 0;
         yield return new WaitForSeconds(duration);
         if (stickman.isAlive){
-            maintainHeight.desiredHeight = desiredHeight;
+            maintainHeight.desiredHeight = stunHeight;
             onOutControl = false;
         }
     }

@@ -195,6 +195,12 @@ public class FighterTests
         Engine.Run(0.5f);
         Assert.True(bot.hip.position.x > x + 0.5f);
         Assert.False(bot.movement.onOutControl);
+        // A stun over a running stun still gives the standing height back when it ends.
+        bot.movement.Stun(0.5f);
+        bot.movement.Stun(0.5f);
+        Engine.Run(1);
+        Assert.Equal(2f, bot.movement.maintainHeight.desiredHeight);
+        Assert.False(bot.movement.onOutControl);
 
         for (int i = 0; i < 20 && bot.isAlive; i++)
         {

@@ -237,5 +237,17 @@ public class GameplayRuleTests
         Engine.Run(3);
         Assert.Equal(45, Vector3.Angle(a, tp.to), 1);
         Assert.True(Vector3.Cross(a, tp.to).z < 0);
+
+        // Hidden and shown again, it keeps one repeat (every 2.5 to 3 s), not one more each time.
+        t.rightstick.SetActive(false);
+        t.rightstick.SetActive(true);
+        int moves = 0;
+        for (float end = Time.time + 6; Time.time < end; Engine.Step())
+            if (Vector3.Angle(a, tp.to) > 1)
+            {
+                moves++;
+                a = tp.to;
+            }
+        Assert.InRange(moves, 2, 3);
     }
 }

@@ -431,7 +431,7 @@ public class MenuTests
         Assert.NotEqual(v.stick1.startColor, v.stick2.startColor);
         Assert.Same(v.stick2, v.stick1.GetComponent<StickmanAI>().TargetStickman);
         Assert.Same(v.stick1, v.stick2.GetComponent<StickmanAI>().TargetStickman);
-        // With this seed the first hit lands after 5.5 s.
+        // With this seed the first hit lands after 4.3 s.
         for (int i = 0; i < 60 && v.stick1.currentHealth + v.stick2.currentHealth == 200; i++)
             Engine.Run(0.5f);
         Assert.True(v.stick1.currentHealth + v.stick2.currentHealth < 200);
@@ -442,6 +442,10 @@ public class MenuTests
             foreach (Stickman s in new[] { v.stick1, v.stick2 })
                 Assert.True(Mathf.Abs(s.hip.position.x) < 11.5f && s.hip.position.y > 0);
         }
+        // A bot not yet alerted goes on without a gameplay controller in the menu.
+        v.stick1.GetComponent<StickmanAI>().readyAttack = false;
+        Engine.Run(0.5f);
+        Assert.Equal(0, Engine.Exceptions);
     }
 
     [Fact]

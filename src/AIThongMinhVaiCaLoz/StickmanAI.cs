@@ -9,8 +9,8 @@ namespace AIThongMinhVaiCaLoz
         public Transform behaviourTarget;
         private Stickman _targetStickman;
         /// <summary>
-        /// Setting subscribes OnTargetAttack to the new target, but the previous target's handler
-        /// is not removed here; only OnDestroy unsubscribes, and only from the current target.
+        /// Setting moves the OnTargetAttack handler from the previous target to the new one;
+        /// OnDestroy unsubscribes from the current target.
         /// </summary>
         public Stickman TargetStickman
         {
@@ -20,6 +20,10 @@ namespace AIThongMinhVaiCaLoz
             }
             set
             {
+                if (_targetStickman != null)
+                {
+                    _targetStickman.OnStickmaAttack -= OnTargetAttack;
+                }
                 _targetStickman = value;
                 // A null value throws here, so callers must assign a real Stickman.
                 value.OnStickmaAttack += OnTargetAttack;
@@ -233,16 +237,19 @@ namespace AIThongMinhVaiCaLoz
                     moveState = AI_MOVEMENT_STATE.IDLE;
                     stickman.SetChamThan();
                 }
-                foreach (var s in GameplayController.instance.players)
+                if (GameplayController.instance != null)
                 {
-                    if (Vector3.Distance(stickman.torso.position, s.torso.position) < 15)
+                    foreach (var s in GameplayController.instance.players)
                     {
-                        if (s.currentHealth < s.maxHealth || s.stickchamthan.activeSelf)
+                        if (Vector3.Distance(stickman.torso.position, s.torso.position) < 15)
                         {
-                            readyAttack = true;
-                            stickman.stickthuoc.SetActive(false);
-                            moveState = AI_MOVEMENT_STATE.IDLE;
-                            stickman.SetChamThan();
+                            if (s.currentHealth < s.maxHealth || s.stickchamthan.activeSelf)
+                            {
+                                readyAttack = true;
+                                stickman.stickthuoc.SetActive(false);
+                                moveState = AI_MOVEMENT_STATE.IDLE;
+                                stickman.SetChamThan();
+                            }
                         }
                     }
                 }
@@ -361,7 +368,7 @@ namespace AIThongMinhVaiCaLoz
                 else if (stickman.CheckWallAhead(Mathf.Sign(distanceSide), 2.5f) || stickman.CheckHoleAll(Mathf.Sign(distanceSide), 10, 2.5f))
                 {
                     unusualMove = 1;
-                    uMove = -distanceSide;
+                    uMove = -Mathf.Sign(distanceSide);
                 }
                 else
                 {
@@ -514,10 +521,11 @@ namespace AIThongMinhVaiCaLoz
         }
         private Collider CheckCollider(Vector3 position, float dir, float distance)
         {
-            // RaycastAll gives no guaranteed order, so hit[0] is not always the nearest collider.
+            // RaycastAll gives no guaranteed order, so the hits are sorted to return the nearest.
             var hit = Physics.RaycastAll(new Ray(position, Vector3.up * dir), distance, stickman.groundLayerMask);
             if (hit.Length > 0)
             {
+                System.Array.Sort(hit, (a, b) => a.distance.CompareTo(b.distance));
                 return hit[0].collider;
             }
             return null;
@@ -921,9 +929,7 @@ namespace AIThongMinhVaiCaLoz
             }
             else
             {
-                // The ready-to-attack bonus adds enemyCooldownAttackScore (0.5), but the cooldown
-                // penalty subtracts myCooldownAttackScore (5).
-                stickScore += enemyCooldownAttackScore;
+                stickScore += myCooldownAttackScore;
             }
 
             return stickScore;

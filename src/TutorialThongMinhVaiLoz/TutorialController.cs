@@ -221,8 +221,8 @@ namespace TutorialThongMinhVaiLoz
                     leftJoystick.SetActive(true);
                     rightJoyStick.SetActive(true);
                     stage1.SetActive(false);
-                    stage2.SetActive(true);
-                    stage3.SetActive(false);
+                    stage2.SetActive(false);
+                    stage3.SetActive(true);
                     lbStage.text = GameData.instance.usingLanguage["fightenemy"].Value;
                     twner.ResetToBeginning();
                     twner.PlayForward();
