@@ -121,8 +121,8 @@ public class LuckySpinUI : MonoBehaviour
             if (savePrize != null)
                 Reward(savePrize);
 
-            // A free spin cut short still starts the cooldown, unless a cooldown start time is
-            // already set.
+            // A spin cut short starts the cooldown, unless a cooldown start time is already set,
+            // as a free spin sets one when it begins.
             if(freespinturns == 0 && GameData.instance.LastTimeFreeSpin < 0)
             {
                 GameData.instance.LastTimeFreeSpin = Time.time;
