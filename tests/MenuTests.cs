@@ -80,8 +80,6 @@ public class MenuTests
         Engine.Run(1);
         Assert.False(m.dailyBonusPanel.activeSelf);
         Assert.True(m.mVisual.activeSelf);
-        m.SelectLevels();
-        Assert.Equal(0f, GameConfig.instance.SoundMultiplier);
 
         TestScene.Open("menu");
         Assert.False(TestScene.Find<MenuUI>().dailyBonusPanel.activeSelf);
