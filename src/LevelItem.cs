@@ -19,9 +19,9 @@ public class LevelItem : MonoBehaviour
 		{
 			// Shows the first starCount star objects; a count above stars.Length just lights all
 			// of them.
-			stars[i].SetActive(i < (starCount));
+			stars[i].SetActive(i < starCount);
 		}
-		locker.SetActive(!(GameData.instance.CheckHasLevel(this.world, this.id)));
+		locker.SetActive(!GameData.instance.CheckHasLevel(this.world, this.id));
 		this.mUI = mUI;
 	}
 

@@ -146,7 +146,7 @@ public class LuckySpinUI : MonoBehaviour
     {
         // Remaining = 1200 - (now - last free spin time), e.g. last at 100, now 400 gives 900
         // seconds, shown 15:00.
-        int remainsec = Mathf.RoundToInt((freespinduration - Time.time + GameData.instance.LastTimeFreeSpin));
+        int remainsec = Mathf.RoundToInt(freespinduration - Time.time + GameData.instance.LastTimeFreeSpin);
 
         if(remainsec <= 0)
         {
@@ -177,7 +177,7 @@ public class LuckySpinUI : MonoBehaviour
 
             int min = remainsec / 60;
             // 900 seconds gives min 15 and sec 0.
-            int sec = (remainsec) % 60;
+            int sec = remainsec % 60;
 
             lbTimeLeft.text = "[b]" + min.ToString("00") + ":" + sec.ToString("00");
             tickicon.SetActive(false);

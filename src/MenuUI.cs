@@ -374,7 +374,7 @@ public class MenuUI : MonoBehaviour
 			{
 				int totalStar = 3 * GameData.instance.GetLevelCount(i);
 				int earnedStar = GameData.instance.GetWorldStar(i);
-				WorldItem item = Instantiate(worldItemPrefab, gridWorlds.transform) as WorldItem;
+				WorldItem item = Instantiate(worldItemPrefab, gridWorlds.transform);
 				item.SetItem(i, earnedStar, totalStar, GameData.instance.GetWorldPrice(i), this);
 				item.transform.localScale = Vector3.one;
 				if (i == GameConfig.instance.CurrentHighestWorld)
@@ -415,7 +415,7 @@ public class MenuUI : MonoBehaviour
 	public void ShowLevels(int world)
 	{
 		// Uses the same 1-based "worldN" keys as ShowLanguage.
-		lbWorldName.text = "[b]" + GameData.instance.usingLanguage["world" + (world + 1)].Value; ;
+		lbWorldName.text = "[b]" + GameData.instance.usingLanguage["world" + (world + 1)].Value;
 
 		worldsPanel.SetActive(false);
 		levelsPanel.SetActive(true);
@@ -426,7 +426,7 @@ public class MenuUI : MonoBehaviour
 		for (int i = 0; i < levelTotal; i++)
 		{
 			starCount = GameData.instance.GetLevelStar(world, i);
-			LevelItem item = Instantiate(levelItemPrefab, gridLevels.transform) as LevelItem;
+			LevelItem item = Instantiate(levelItemPrefab, gridLevels.transform);
 			item.SetItem(world, i, starCount, this);
 		}
 		gridLevels.Reposition();

@@ -16,7 +16,7 @@ public class SupplyBox : MonoBehaviour
         type = t;
 
         // Sprite index is the enum value, so sprs must be ordered like SUPPLY_TYPE.
-        sprRend.sprite = sprs[((int)type)];
+        sprRend.sprite = sprs[(int)type];
     }
 
     public void Reward(Stickman s)

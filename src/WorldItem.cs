@@ -64,7 +64,7 @@ public class WorldItem : MonoBehaviour
 		sprWorld.MakePixelPerfect();
 		lbprice.text = "[b]" + this.price;
 
-		locker.SetActive(!(GameData.instance.CheckHasWorld(this.id)));
+		locker.SetActive(!GameData.instance.CheckHasWorld(this.id));
 
 
 		// Dragging is turned off during the tutorial so the scroller stays on the first world.

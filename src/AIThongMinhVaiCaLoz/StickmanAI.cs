@@ -476,14 +476,13 @@ namespace AIThongMinhVaiCaLoz
             float posY = stickman.torso.position.y < targetMovement.position.y ? stickman.torso.position.y : targetMovement.position.y;
             Vector3 v1 = new Vector3(stickman.torso.position.x, posY, 0);
             Vector3 v2 = new Vector3(targetMovement.position.x, posY, 0);
-            var check = Physics.Linecast(v1, v2, stickman.groundLayerMask.value);
-            return check;
+            return Physics.Linecast(v1, v2, stickman.groundLayerMask.value);
         }
         bool HoleJumpOrNot(float side)
         {
             float checkDownRange = 6;
             float checkUpRange = 20;
-            int direct = 18121995;
+            int direct;
             // More than jumpOffset (7) of height difference decides alone: target far above
             // returns true (jump), target far below returns false.
             if (targetMovement.position.y > stickman.torso.position.y + jumpOffset)
@@ -582,7 +581,7 @@ namespace AIThongMinhVaiCaLoz
                         //ground not same line
                         else
                         {
-                            int direct = 18121995;
+                            int direct;
                             if (targetMovement.position.y > stickman.torso.position.y)
                             {
                                 direct = -1;//stick move down Y- 
@@ -612,7 +611,7 @@ namespace AIThongMinhVaiCaLoz
                                 // The same collider above one and below the other means a floor
                                 // separates them, so detour along it for 1.2 s toward a side with
                                 // a hole.
-                                pathFinding = cTarget != cStick ? false : true;
+                                pathFinding = cTarget == cStick;
                             }
                             else
                             {

@@ -22,7 +22,7 @@ namespace DailyMissionHayVaiLoz {
             lbProg.text = "[b][FFFD00FF]" + current + "[-]/" + (target).ToString ();
             // The bar is 74 units at full progress and clamped so overshoot never widens it. For
             // example, 3 of 10 gives 22.2, truncated to 22.
-            sprProg.width = (int) (74f * Mathf.Clamp01 ((float) current / (float) target));
+            sprProg.width = (int) (74f * Mathf.Clamp01 ((float) current / target));
             lbClaim.text = GameData.instance.usingLanguage["claim"].Value;
 
             if (canCollect) {

@@ -33,7 +33,7 @@ public class TutorialMenu : MonoBehaviour {
         {
 			// Alpha 80 of 255 dims the widget, and its collider is switched off so it cannot be
 			// tapped.
-			wgt.color = new Color32 ((byte)255, (byte)255, (byte)255, (byte)(80));
+			wgt.color = new Color32 (255, 255, 255, 80);
 			wgt.GetComponent<Collider> ().enabled = false;
 		}
 		foreach (GameObject mask in masks)
@@ -51,7 +51,7 @@ public class TutorialMenu : MonoBehaviour {
     {
 		foreach (UIWidget wgt in tutWidget)
         {
-			wgt.color = new Color32 ((byte)255, (byte)255,(byte)255, (byte)(255));
+			wgt.color = new Color32 (255, 255, 255, 255);
 			wgt.GetComponent<Collider> ().enabled = true;
 		}
 		foreach (GameObject mask in masks)

@@ -25,7 +25,7 @@ public class TutorialPointer : MonoBehaviour {
 	public void OnClickDone(){
 		paticle.SetActive (true);
 		// Restarts the sweep 1.1 seconds after the click.
-		Invoke ("StartTween", 1f+0.1f);
+		Invoke ("StartTween", 1.1f);
 	}
 }
 }
