@@ -52,13 +52,13 @@ public class MenuUI : MonoBehaviour
 	{
 		// World labels are 1-based in the language keys ("world1", "world2"...), while world
 		// indices are 0-based.
-		int _world = GameConfig.instance.CurrentHighestWorld + 1;
-		int _level = GameData.instance.GetWorldMapCount(GameConfig.instance.CurrentHighestWorld);
+		int worldNumber = GameConfig.instance.CurrentHighestWorld + 1;
+		int levelCount = GameData.instance.GetWorldMapCount(GameConfig.instance.CurrentHighestWorld);
 		// Clamps the saved level into the current world's range. For example, with 10 maps the
 		// highest stored level becomes at most 9.
-		if (GameConfig.instance.CurrentHighestLevel >= _level)
-			GameConfig.instance.CurrentHighestLevel = _level - 1;
-		currLevel.text = GameData.instance.usingLanguage["world" + _world] + " " + GameData.instance.usingLanguage["level"].Value + " [b]" + (GameConfig.instance.CurrentHighestLevel + 1) + "[/b]";
+		if (GameConfig.instance.CurrentHighestLevel >= levelCount)
+			GameConfig.instance.CurrentHighestLevel = levelCount - 1;
+		currLevel.text = GameData.instance.usingLanguage["world" + worldNumber] + " " + GameData.instance.usingLanguage["level"].Value + " [b]" + (GameConfig.instance.CurrentHighestLevel + 1) + "[/b]";
 		bestEndless.text = GameData.instance.usingLanguage["best"].Value + ": [b]" + GameData.instance.EndlessBest + "[/b]";
 	}
 
@@ -443,9 +443,9 @@ public class MenuUI : MonoBehaviour
 	{
 		// Centering alone does not open a world; Select on the centered item either opens levels
 		// or tries to unlock.
-		var a = centerer.centeredObject.GetComponent<WorldItem>();
-		centerer.centeredObject.GetComponent<WorldItem>().Select();
-		if (GameData.instance.CheckHasWorld(a.id))
+		var worldItem = centerer.centeredObject.GetComponent<WorldItem>();
+		worldItem.Select();
+		if (GameData.instance.CheckHasWorld(worldItem.id))
 		{
 			lbSelect.text = "[b]" + GameData.instance.usingLanguage["selectitem"].Value;
 		}
@@ -457,8 +457,8 @@ public class MenuUI : MonoBehaviour
 
 	private void OnCenterItem(GameObject item)
 	{
-		var a = centerer.centeredObject.GetComponent<WorldItem>();
-		if (GameData.instance.CheckHasWorld(a.id))
+		var worldItem = centerer.centeredObject.GetComponent<WorldItem>();
+		if (GameData.instance.CheckHasWorld(worldItem.id))
 		{
 			lbSelect.text = "[b]" + GameData.instance.usingLanguage["selectitem"].Value;
 		}

@@ -5,13 +5,13 @@ using UnityEngine.UI;
 public class MoveRepeat : MonoBehaviour
 {
 
-    private int v2Index;
+    private int directionIndex;
 
     /// <summary>
     /// Eight offsets of length 50 in clockwise order from up; diagonals are normalized so every
     /// direction moves the same distance, e.g. (1,1) becomes about (35.36, 35.36).
     /// </summary>
-    private Vector3[] v2list = new Vector3[]{
+    private Vector3[] directions = new Vector3[]{
         Vector3.up * 50f,  new Vector3(1f, 1f, 0).normalized * 50f,
         Vector3.right * 50f,new Vector3(1f, -1f, 0).normalized * 50f,
         Vector3.down * 50f, new Vector3(-1f, -1f, 0).normalized * 50f,
@@ -28,7 +28,7 @@ public class MoveRepeat : MonoBehaviour
 
     void OnEnable()
     {
-        v2Index = UnityEngine.Random.Range(0, v2list.Length);
+        directionIndex = UnityEngine.Random.Range(0, directions.Length);
         InvokeRepeating("MoveJoy", UnityEngine.Random.Range(0f, 1.2f), UnityEngine.Random.Range(2.5f, 3f));
     }
 
@@ -41,21 +41,21 @@ public class MoveRepeat : MonoBehaviour
     {
 
         tp.from = Vector3.zero;
-        tp.to = v2list[v2Index];
+        tp.to = directions[directionIndex];
         tp.ResetToBeginning();
         tp.PlayForward();
 
         // side steps through the list: 1 clockwise, -1 counter-clockwise, 0 repeats the same
         // direction.
-        v2Index += side;
+        directionIndex += side;
 
         // Wraps only one slot past either end, so side outside -1..1 can index past the array.
-        if(v2Index >= v2list.Length)
+        if(directionIndex >= directions.Length)
         {
-            v2Index = 0;
-        }else if(v2Index < 0)
+            directionIndex = 0;
+        }else if(directionIndex < 0)
         {
-            v2Index = v2list.Length - 1;
+            directionIndex = directions.Length - 1;
         }
 
     }

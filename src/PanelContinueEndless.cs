@@ -13,13 +13,13 @@ public class PanelContinueEndless : MonoBehaviour
 
     Stickman s;
 
-    bool makesureshowing;
+    bool showing;
 
     bool watchingVideo;
 
     private void FixedUpdate()
     {
-        if (!makesureshowing) return;
+        if (!showing) return;
         if (watchingVideo) return;
 
         // Countdown uses scaled Time.time, so it pauses or slows along with timeScale.
@@ -52,7 +52,7 @@ public class PanelContinueEndless : MonoBehaviour
     public void ShowPanel(Stickman s)
     {
         watchingVideo = false;
-        makesureshowing = true;
+        showing = true;
         panel.SetActive(true);
         openTime = Time.time;
 
@@ -83,7 +83,7 @@ public class PanelContinueEndless : MonoBehaviour
 
     public void HidePanel(bool count)
     {
-        makesureshowing = false;
+        showing = false;
         panel.SetActive(false);
         // Only a respawn passes true, so the count is restarted only when the run continues.
         if (count)

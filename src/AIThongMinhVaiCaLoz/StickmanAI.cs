@@ -453,14 +453,14 @@ namespace AIThongMinhVaiCaLoz
             {
                 return false;
             }
-            float balanceSettingsDamageFactor = 1;
+            float rangeFactor = 1;
             // Ranged weapons double the accepted distance. Example: range 10 with a gun gives 24.
             if (stickman.HasWeapon && stickman.Holder.CurrentWeapon.type == WEAPON_TYPE.RANGED)
             {
-                balanceSettingsDamageFactor *= 2;
+                rangeFactor *= 2;
             }
             float distance = Vector3.Distance(stickman.torso.position, targetMovement.position);
-            if (distance < range * 1.2f * balanceSettingsDamageFactor)
+            if (distance < range * 1.2f * rangeFactor)
             {
                 return true;
             }
@@ -733,8 +733,8 @@ namespace AIThongMinhVaiCaLoz
                         {
                             // A 997 in 1000 chance each frame to wait at an edge or wall, so
                             // turning around comes after a random delay.
-                            int ngu = Random.Range(0, 1000);
-                            if (ngu < 997)
+                            int roll = Random.Range(0, 1000);
+                            if (roll < 997)
                             {
                                 stickman.stickthuoc.SetActive(true);
                                 movement.Standing();

@@ -42,7 +42,7 @@ namespace TutorialThongMinhVaiLoz
         public GameObject rightstick;
 
         public GameObject healb, shieldb, buffb, weaponb;
-        private TweenScale twner;
+        private TweenScale stageTween;
 
         [Header("first")]
         public UILabel lbstart;
@@ -119,7 +119,7 @@ namespace TutorialThongMinhVaiLoz
 			lbDropWeapon.text = GameData.instance.usingLanguage["dropit"].Value;
 
 
-            twner = lbStage.GetComponent<TweenScale>();
+            stageTween = lbStage.GetComponent<TweenScale>();
 
             GameConfig.instance.SoundMultiplier = 1f;
 			// The second assignment overwrites the first, so the multiplier ends at 0.75.
@@ -192,8 +192,8 @@ namespace TutorialThongMinhVaiLoz
                     stage2.SetActive(false);
                     stage3.SetActive(false);
                     lbStage.text = GameData.instance.usingLanguage["swiperight"].Value;
-                    twner.ResetToBeginning();
-                    twner.PlayForward();
+                    stageTween.ResetToBeginning();
+                    stageTween.PlayForward();
 
 					groupMoveRight.SetActive (true);
 					groupMoveLeft.SetActive (false);
@@ -209,8 +209,8 @@ namespace TutorialThongMinhVaiLoz
                     stage2.SetActive(true);
                     stage3.SetActive(false);
                     lbStage.text = GameData.instance.usingLanguage["rightjoy"].Value;
-                    twner.ResetToBeginning();
-                    twner.PlayForward();
+                    stageTween.ResetToBeginning();
+                    stageTween.PlayForward();
                     rightstick.SetActive(true);
 
 
@@ -224,8 +224,8 @@ namespace TutorialThongMinhVaiLoz
                     stage2.SetActive(false);
                     stage3.SetActive(true);
                     lbStage.text = GameData.instance.usingLanguage["fightenemy"].Value;
-                    twner.ResetToBeginning();
-                    twner.PlayForward();
+                    stageTween.ResetToBeginning();
+                    stageTween.PlayForward();
 
                     break;
             }
@@ -352,8 +352,8 @@ namespace TutorialThongMinhVaiLoz
                           
 							rightstick.SetActive(false);
                             lbStage.text = GameData.instance.usingLanguage["attackenemy"].Value;
-                            twner.ResetToBeginning();
-                            twner.PlayForward();
+                            stageTween.ResetToBeginning();
+                            stageTween.PlayForward();
                             enableAI = false;
                             // The enemy is spawned with AI still off; stage 2 turns it on.
                             spawnStickman(MapTutorial.botSpawnPosition[0].position, Color.black, true, 0, 0, 10, true, -1, false, 20, -1, 1f);
@@ -371,8 +371,8 @@ namespace TutorialThongMinhVaiLoz
                         if(checkpoint == 0)
                         {
                             lbStage.text = GameData.instance.usingLanguage["healboostertu"].Value;
-                            twner.ResetToBeginning();
-                            twner.PlayForward();
+                            stageTween.ResetToBeginning();
+                            stageTween.PlayForward();
                             healb.SetActive(true);
                             // Players stay frozen until DeFreezePlayers, which then schedules the
                             // next booster step.
@@ -384,8 +384,8 @@ namespace TutorialThongMinhVaiLoz
                         else if (checkpoint == 1)
                         {
                             lbStage.text = GameData.instance.usingLanguage["shieldboostertu"].Value;
-                            twner.ResetToBeginning();
-                            twner.PlayForward();
+                            stageTween.ResetToBeginning();
+                            stageTween.PlayForward();
                             shieldb.SetActive(true);
                             FreezePlayers();
                             playingstage = 2;
@@ -395,8 +395,8 @@ namespace TutorialThongMinhVaiLoz
                         else if (checkpoint == 2)
                         {
                             lbStage.text = GameData.instance.usingLanguage["buffboostertu"].Value;
-                            twner.ResetToBeginning();
-                            twner.PlayForward();
+                            stageTween.ResetToBeginning();
+                            stageTween.PlayForward();
                             buffb.SetActive(true);
                             FreezePlayers();
                             playingstage = 2;
@@ -408,8 +408,8 @@ namespace TutorialThongMinhVaiLoz
                         else if (checkpoint == 3)
                         {
                             lbStage.text = GameData.instance.usingLanguage["weapboostertu"].Value;
-                            twner.ResetToBeginning();
-                            twner.PlayForward();
+                            stageTween.ResetToBeginning();
+                            stageTween.PlayForward();
                             weaponb.SetActive(true);
                             FreezePlayers();
                             playingstage = 2;
@@ -426,8 +426,8 @@ namespace TutorialThongMinhVaiLoz
                             lbfinal.text = GameData.instance.usingLanguage["tutcompleted"].Value;
                             lbfinal.GetComponent<TweenScale>().ResetToBeginning();
                             lbfinal.GetComponent<TweenScale>().PlayForward();
-                            twner.ResetToBeginning();
-                            twner.PlayForward();
+                            stageTween.ResetToBeginning();
+                            stageTween.PlayForward();
                        
                         }
                         break;
