@@ -32,7 +32,7 @@ public class WorldItem : MonoBehaviour
 		// Items shrink with horizontal distance from the center. The clamp keeps scale between 0.5
 		// and 1. For example, x=0.5 gives 500-180=320, so the scale is 0.64.
 		float distance = Mathf.Abs(transform.position.x) * scaleUp;
-		float scale = Mathf.Clamp(scaleDistance - distance, 250, 500);
+		float scale = Mathf.Clamp(scaleDistance - distance, 250, scaleDistance);
 
 		float mScale = scale / scaleDistance;
 
